@@ -1,0 +1,9 @@
+namespace GameData
+{
+    /// <summary>
+    /// Adds nothing beyond BaseUnitModel.
+    /// </summary>
+    public class WarriorModel : BaseUnitModel
+    {
+    }
+}
