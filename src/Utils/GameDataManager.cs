@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using GameData;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace Utils
 {

@@ -1,0 +1,11 @@
+namespace Core.Enums
+{
+    public enum BuildingState
+    {
+        Alive,
+        Destroyed,
+        Draft,
+        InConstruction,
+        InConstructionDestroyed
+    }
+}

@@ -1,0 +1,12 @@
+namespace Core.Enums
+{
+    public enum BuildingType
+    {
+        None,
+        Castle,
+        Road,
+        Vault,
+        LegendaryVault,
+        Other
+    }
+}

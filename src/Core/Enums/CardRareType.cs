@@ -1,0 +1,10 @@
+namespace Core.Enums
+{
+    public enum CardRareType
+    {
+        Common,
+        Rare,
+        Legendary,
+        Curse
+    }
+}

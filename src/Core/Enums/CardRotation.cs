@@ -1,0 +1,10 @@
+namespace Core.Enums
+{
+    public enum CardRotation
+    {
+        Rotation0,
+        Rotation90,
+        Rotation180,
+        Rotation270
+    }
+}

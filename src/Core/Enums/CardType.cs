@@ -1,0 +1,14 @@
+namespace Core.Enums
+{
+    public enum CardType
+    {
+        None,
+        Tile,
+        Spell,
+        Curse,
+        Rune,
+        BlueSpell,
+        RedSpell,
+        Instant
+    }
+}

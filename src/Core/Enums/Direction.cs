@@ -1,0 +1,10 @@
+namespace Core.Enums
+{
+    public enum Direction
+    {
+        Top,
+        Right,
+        Bottom,
+        Left
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Enums
+{
+    public enum GenerationTileType
+    {
+        Root,
+        Border
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Enums
+{
+    public enum GroundType
+    {
+        None,
+        Castle,
+        Road,
+        Field
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Enums
+{
+    public enum PlayerTimeState
+    {
+        SpeedX1,
+        SpeedX2,
+        SpeedX3,
+        Pause
+    }
+}

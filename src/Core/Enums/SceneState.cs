@@ -1,0 +1,12 @@
+namespace Core.Enums
+{
+    public enum SceneState
+    {
+        Logo,
+        Menu,
+        SelectLevel,
+        Main,
+        FractionMenu,
+        Settings
+    }
+}

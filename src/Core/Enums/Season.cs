@@ -1,0 +1,8 @@
+namespace Core.Enums
+{
+    public enum Season
+    {
+        Summer,
+        Winter
+    }
+}

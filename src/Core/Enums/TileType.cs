@@ -1,0 +1,9 @@
+namespace Core.Enums
+{
+    public enum TileType
+    {
+        Default,
+        Neutral,
+        Destructible
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Enums
+{
+    public enum WeatherIntensity
+    {
+        VeryWeak,
+        Weak,
+        Normal,
+        Strong
+    }
+}

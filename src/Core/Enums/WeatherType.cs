@@ -1,0 +1,9 @@
+namespace Core.Enums
+{
+    public enum WeatherType
+    {
+        Clear,
+        Rain,
+        Snow
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Enums
+{
+    public enum WorldTimeState
+    {
+        Day,
+        Night,
+        isСhanging
+    }
+}
