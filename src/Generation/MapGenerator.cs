@@ -8,6 +8,7 @@ using UnityEngine;
 using Utils;
 using YamlDotNet.RepresentationModel;
 using YamlDotNet.Serialization;
+using Enums = Core.Enums;
 
 namespace Generation
 {

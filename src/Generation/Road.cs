@@ -1,5 +1,6 @@
 using Core;
 using UnityEngine;
+using Enums = Core.Enums;
 
 namespace Generation
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Core;
 using UnityEngine;
 using Utils;
+using Enums = Core.Enums;
 
 namespace Generation
 {
