@@ -152,7 +152,7 @@ namespace Generation
 
         public void SetTile(Point position)
         {
-            SetTile(position, null);
+            SetTile(position, (TileData) null);
         }
 
         private TileObject CreateTile(Point position, TileData data)

@@ -6,6 +6,7 @@ using SceneMain.Helpers;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using Utils;
 
 namespace SceneMain
 {

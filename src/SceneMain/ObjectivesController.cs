@@ -4,6 +4,7 @@ using Core.Enums;
 using Core.Extensions;
 using GameData;
 using UnityEngine;
+using Utils;
 using Debug = UnityEngine.Debug;
 
 namespace SceneMain

@@ -45,7 +45,7 @@ namespace SceneMain
                 // Assumes every overlay point also exists in the tile dictionary, which holds
                 // because overlays are created only for existing tiles.
                 var tilePrefab = MainController.Instance.TileController.Items[position];
-                if (tilePrefab.CurrentMode == TilePrefab.Mode.Normal ||
+                if (tilePrefab.CurrentMode == TilePrefab.Mode.Empty ||
                     tilePrefab.CurrentMode == TilePrefab.Mode.Neutral ||
                     tilePrefab.CurrentMode == TilePrefab.Mode.Suitable)
                 {
@@ -75,7 +75,7 @@ namespace SceneMain
                         spriteRenderer.sprite = ImageHelper.GetWhiteTileBody();
                         spriteRenderer.sortingOrder = orderInLayer;
                         var tilePrefab = MainController.Instance.TileController.Items[new Point(x, y)];
-                        if (tilePrefab.CurrentMode == TilePrefab.Mode.Normal ||
+                        if (tilePrefab.CurrentMode == TilePrefab.Mode.Empty ||
                             tilePrefab.CurrentMode == TilePrefab.Mode.Neutral ||
                             tilePrefab.CurrentMode == TilePrefab.Mode.Suitable)
                         {
@@ -113,7 +113,7 @@ namespace SceneMain
                     spriteRenderer.sortingOrder = orderInLayer;
                     string path = "";
                     var tilePrefab = MainController.Instance.TileController.Items[new Point(x, y)];
-                    if (tilePrefab.CurrentMode == TilePrefab.Mode.Normal ||
+                    if (tilePrefab.CurrentMode == TilePrefab.Mode.Empty ||
                         tilePrefab.CurrentMode == TilePrefab.Mode.Neutral ||
                         tilePrefab.CurrentMode == TilePrefab.Mode.Suitable)
                     {

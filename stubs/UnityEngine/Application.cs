@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application (Unity is not on these machines).
+// Stand-in for UnityEngine.Application (Unity is not on these machines): data folders, Quit and OpenURL.
 using System;
 using System.IO;
 
@@ -12,6 +12,12 @@ namespace UnityEngine
         /// <summary>A writable folder; the environment variable GAME_PERSISTENT_DATA points it elsewhere.</summary>
         public static string persistentDataPath { get; set; } = Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "OrxGame");
+
+        /// <summary>Ends the player: Engine.QuitRequested turns true.</summary>
+        public static void Quit() => Engine.QuitRequested = true;
+
+        /// <summary>Prints the address instead of opening a browser.</summary>
+        public static void OpenURL(string url) => Console.Out.WriteLine("Open URL: " + url);
 
         static string FindStreamingAssets()
         {

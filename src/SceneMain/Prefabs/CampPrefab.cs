@@ -8,6 +8,7 @@ using SceneMain.Helpers;
 using SceneMain.Prefabs.Ui;
 using SceneMain.Prefabs.Units;
 using UnityEngine;
+using Utils;
 
 namespace SceneMain.Prefabs
 {
@@ -121,7 +122,7 @@ namespace SceneMain.Prefabs
             {
                 _isSelected = true;
                 MainController.Instance.TileController.HighlightCampReplace(MainController.Instance.Stage.GetSuitableSpellLocations(), TilePosition);
-                HighlightController.HighlightCamp(this);
+                HighlightController.HighlightCamp(this, 0);
                 MainController.Instance.WindowController.ShowCampInfoWindow(this);
             }
         }

@@ -301,7 +301,7 @@ namespace SceneMain.Prefabs
                 // clear the tile selection and the area-effect markers.
                 if (cardType == CardType.Rune)
                 {
-                    HighlightController.HighlightByRuneSelectedCastle();
+                    HighlightController.HighlightByRuneSelectedCastle(null);
                 }
                 else
                 {

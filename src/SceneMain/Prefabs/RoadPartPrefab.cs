@@ -7,7 +7,6 @@ using GameData;
 using Utils;
 using Effects;
 using UnityEngine;
-using Action = GameData.Action;
 
 namespace SceneMain.Prefabs
 {

@@ -1,4 +1,3 @@
-using SceneMain.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,177 @@
+// Part of the stand-in Unity player: the typed commands that stand in for the mouse, keyboard and screen.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public class GamePlayer
+    {
+        public const string Help = @"commands:
+  click Script[.Method] [index]   call the handler a click on that object invokes (the index-th active one)
+  point Script [index]            move the pointer onto that object
+  mouse X Y                       move the pointer to screen pixels
+  press Key | hold Key | release Key   a key or mouse button (Mouse0) for one frame, held, or let go
+  gui Label                       click an on-screen debug (OnGUI) button
+  wait Seconds                    let game time pass
+  screen                          print the active objects with their texts and positions
+  quit";
+
+        readonly TextWriter _out;
+        int _exceptionsSeen;
+        bool _quit;
+
+        public GamePlayer(TextWriter output)
+        {
+            _out = output;
+        }
+
+        public bool Quit => _quit || Engine.QuitRequested;
+
+        public void Start(string scene)
+        {
+            Engine.Reset();
+            _exceptionsSeen = 0;
+            Scenes.Register();
+            if (scene == null)
+                Engine.LoadScene(0);
+            else if (int.TryParse(scene, out var index))
+                Engine.LoadScene(index);
+            else
+                Engine.LoadScene(scene);
+            Engine.RunFrame();
+            ReportExceptions();
+        }
+
+        public void Run(string line)
+        {
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return;
+            try
+            {
+                Execute(words[0], words.Skip(1).ToArray());
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException)
+            {
+                _out.WriteLine("? " + e.Message);
+            }
+            ReportExceptions();
+        }
+
+        void Execute(string command, string[] args)
+        {
+            switch (command)
+            {
+                case "click":
+                    var parts = args[0].Split('.');
+                    Click(Find(parts[0], Index(args, 1)), parts.Length > 1 ? parts[1] : null);
+                    Engine.RunFrame();
+                    break;
+                case "point":
+                    var target = Find(args[0], Index(args, 1)).transform.position;
+                    Engine.SetPointer(Camera.main.WorldToScreenPoint(target));
+                    Engine.RunFrame();
+                    break;
+                case "mouse":
+                    Engine.SetPointer(new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0));
+                    Engine.RunFrame();
+                    break;
+                case "press":
+                    Engine.SetKey(Key(args[0]), true);
+                    Engine.RunFrame();
+                    Engine.SetKey(Key(args[0]), false);
+                    Engine.RunFrame();
+                    break;
+                case "hold":
+                case "release":
+                    Engine.SetKey(Key(args[0]), command == "hold");
+                    Engine.RunFrame();
+                    break;
+                case "gui":
+                    Engine.ClickGui(string.Join(" ", args));
+                    Engine.RunFrame();
+                    break;
+                case "wait":
+                    Engine.RunSeconds(float.Parse(args[0], CultureInfo.InvariantCulture));
+                    break;
+                case "screen":
+                    PrintScreen();
+                    break;
+                case "quit":
+                    _quit = true;
+                    break;
+                default:
+                    _out.WriteLine(Help);
+                    break;
+            }
+        }
+
+        static int Index(string[] args, int at) => args.Length > at ? int.Parse(args[at]) : 0;
+
+        static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+
+        /// <summary>The index-th active object carrying a script of that type name.</summary>
+        public static Component Find(string typeName, int index = 0)
+        {
+            return Engine.ActiveObjects.SelectMany(o => o.GetComponents<Component>())
+                .Where(c => c.GetType().Name == typeName)
+                .ElementAtOrDefault(index) ?? throw new ArgumentException($"no active {typeName} #{index}");
+        }
+
+        /// <summary>
+        /// Calls the named handler, else what a click on the object calls: IPointerClickHandler, OnMouseDown, or its one
+        /// click handler (OnClick_*, *_Click, Event_*). A parameter gets the clicked object or a blank event.
+        /// </summary>
+        public static void Click(Component component, string method = null)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var methods = component.GetType().GetMethods(flags);
+            var handler = method != null
+                ? methods.FirstOrDefault(m => m.Name == method)
+                : methods.FirstOrDefault(m => m.Name == "OnPointerClick")
+                  ?? methods.FirstOrDefault(m => m.Name == "OnMouseDown")
+                  ?? methods.SingleOrDefault(m => m.Name.StartsWith("OnClick") || m.Name.StartsWith("OnCLick") || m.Name.EndsWith("_Click") || m.Name.StartsWith("Event_"));
+            if (handler == null)
+                throw new ArgumentException($"{component.GetType().Name} has no handler {method}");
+            var arguments = handler.GetParameters()
+                .Select(p => p.ParameterType == typeof(GameObject) ? component.gameObject : Activator.CreateInstance(p.ParameterType))
+                .ToArray();
+            if (handler.Invoke(component, arguments) is IEnumerator routine && component is MonoBehaviour behaviour)
+                behaviour.StartCoroutine(routine);
+        }
+
+        void PrintScreen()
+        {
+            foreach (var root in Engine.ActiveObjects.Where(o => o.transform.parent == null))
+                Print(root.transform, 0);
+        }
+
+        void Print(Transform t, int depth)
+        {
+            var scripts = t.GetComponents<MonoBehaviour>().Where(c => c.enabled).Select(c => c.GetType().Name);
+            var text = t.GetComponent<Text>();
+            var p = t.position;
+            _out.WriteLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", scripts)}] ({p.x:0.##}, {p.y:0.##}, {p.z:0.##})"
+                           + (text != null && !string.IsNullOrEmpty(text.text) ? $" \"{text.text}\"" : ""));
+            for (var i = 0; i < t.childCount; i++)
+            {
+                if (t.GetChild(i).gameObject.activeSelf)
+                    Print(t.GetChild(i), depth + 1);
+            }
+        }
+
+        void ReportExceptions()
+        {
+            foreach (var e in Engine.Exceptions.Skip(_exceptionsSeen))
+                _out.WriteLine("! " + e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
+            _exceptionsSeen = Engine.Exceptions.Count;
+        }
+    }
+}

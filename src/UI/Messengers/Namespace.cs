@@ -1,0 +1,4 @@
+// Declares the namespace UI.Messengers, which OrxPrefab imports; it uses nothing from it.
+namespace UI.Messengers
+{
+}

@@ -1,0 +1,161 @@
+// Stand-in for the engine's rendering parts: sprites, materials, renderers, particles and the animator keep their
+// state and draw nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+
+    public class Material : Object
+    {
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material material;
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX;
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public bool emitting = true;
+        public float time = 5f;
+
+        public void Clear()
+        {
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+    }
+
+    /// <summary>Keeps its modules' values and whether it plays; it never has a live particle.</summary>
+    public class ParticleSystem : Component
+    {
+        float _simulationSpeed = 1f;
+        int _maxParticles = 1000;
+        Vector3 _shapeScale = Vector3.one;
+        float _rateOverTime = 10f;
+        bool _playing = true;
+
+        public bool isPlaying => _playing;
+        public int particleCount => 0;
+        public MainModule main => new MainModule(this);
+        public ShapeModule shape => new ShapeModule(this);
+        public EmissionModule emission => new EmissionModule(this);
+
+        public void Play() => _playing = true;
+        public void Stop() => _playing = false;
+
+        public void Clear()
+        {
+        }
+
+        public int GetParticles(Particle[] particles) => 0;
+
+        public void SetParticles(Particle[] particles, int size)
+        {
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem _system;
+
+            internal MainModule(ParticleSystem system)
+            {
+                _system = system;
+            }
+
+            public float simulationSpeed
+            {
+                get => _system._simulationSpeed;
+                set => _system._simulationSpeed = value;
+            }
+
+            public int maxParticles
+            {
+                get => _system._maxParticles;
+                set => _system._maxParticles = value;
+            }
+        }
+
+        public struct ShapeModule
+        {
+            readonly ParticleSystem _system;
+
+            internal ShapeModule(ParticleSystem system)
+            {
+                _system = system;
+            }
+
+            public Vector3 scale
+            {
+                get => _system._shapeScale;
+                set => _system._shapeScale = value;
+            }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem _system;
+
+            internal EmissionModule(ParticleSystem system)
+            {
+                _system = system;
+            }
+
+            public MinMaxCurve rateOverTime
+            {
+                get => _system._rateOverTime;
+                set => _system._rateOverTime = value.constant;
+            }
+        }
+
+        public struct MinMaxCurve
+        {
+            public float constant;
+
+            public static implicit operator MinMaxCurve(float value) => new MinMaxCurve { constant = value };
+        }
+
+        public struct Particle
+        {
+            public Vector3 position;
+            public Vector3 velocity;
+            public float startLifetime;
+            public float remainingLifetime;
+        }
+    }
+
+    /// <summary>Keeps its parameters, speed and last played state; no clip runs, so no animation event fires.</summary>
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+
+        string _state;
+
+        public float speed = 1f;
+
+        public void SetBool(string name, bool value) => _parameters[name] = value;
+        public void SetFloat(string name, float value) => _parameters[name] = value;
+        public void SetTrigger(string name) => _parameters[name] = true;
+        public bool GetBool(string name) => _parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void Play(string stateName) => _state = stateName;
+
+        public void StopPlayback()
+        {
+        }
+    }
+}
