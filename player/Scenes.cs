@@ -27,6 +27,7 @@ namespace Player
             Engine.RegisterScene(0, "Main", BuildMain);
             Engine.RegisterScene(1, "Lobby", BuildLobby);
             Engine.RegisterPrefab("_scenes/settings/LanguageButton", () => Obj("LanguageButton", null, typeof(LanguageButton)));
+            BattleScene.RegisterPrefabs();
         }
 
         static void BuildMain()
@@ -37,7 +38,7 @@ namespace Player
             Obj("FadeScreen", state, typeof(Image), typeof(FadeScreen));
             controller.BackgroundAudio = Obj("BackgroundAudio", state, typeof(AudioSource));
             controller.CanvasCamera = Obj("CanvasCamera", state, typeof(Camera)).GetComponent<Camera>();
-            Obj("Tutorial", state, typeof(TutorialController));
+            Screen("Tutorial", state, typeof(TutorialController));
 
             controller.Logo = Screen("Logo", state);
             controller.Menu = Screen("Menu", state, typeof(ButtonEvents));
@@ -55,6 +56,7 @@ namespace Player
 
             controller.Settings = Screen("Settings", state, typeof(OptionsController), typeof(SettingsController));
             controller.Main = Screen("Main", state);
+            BattleScene.Build(controller.Main.transform);
             Link();
         }
 
@@ -84,7 +86,8 @@ namespace Player
         static void BuildLobby()
         {
             Obj("Data", null, typeof(GameDataManager), typeof(LocalizationDataManager));
-            Obj("Lobby", null, typeof(LobbyController));
+            var lobby = Obj("Lobby", null, typeof(LobbyController)).GetComponent<LobbyController>();
+            lobby.MissionSelectWindow = Screen("MissionSelectWindow", lobby.transform);
             Link();
         }
 

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class FractionMenu : MonoBehaviour
 {
     public Button[] FractionButtons;
+    public ButtonEvents ButtonEvents;
     
     public void OnClickFractionBtn(GameObject btn)
     {
@@ -19,6 +20,6 @@ public class FractionMenu : MonoBehaviour
     
     public void OnClickBeginCamping()
     {
-        
+        ButtonEvents.NewGame_Click();
     }
 }

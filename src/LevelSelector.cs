@@ -93,8 +93,8 @@ public class LevelSelector : MonoBehaviour
         //First Stage active
         SetStateStage(true, 0);
 
-        //Iterate over Stages 
-        for (var stageIndex = 0; stageIndex < Stage.Length; stageIndex++)
+        //Iterate over Stages; the last one has no next stage to unlock
+        for (var stageIndex = 0; stageIndex < Stage.Length - 1; stageIndex++)
         {
             // Any passed mission among the set slots unlocks the next stage; Find yields null when
             // none is passed, which tests false.
