@@ -26,6 +26,7 @@ namespace Player
         {
             Engine.RegisterScene(0, "Main", BuildMain);
             Engine.RegisterScene(1, "Lobby", BuildLobby);
+            Engine.RegisterScene(2, "Generator", GeneratorScene.Build);
             Engine.RegisterPrefab("_scenes/settings/LanguageButton", () => Obj("LanguageButton", null, typeof(LanguageButton)));
             BattleScene.RegisterPrefabs();
         }
