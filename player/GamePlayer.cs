@@ -14,7 +14,8 @@ namespace Player
     public class GamePlayer
     {
         public const string Help = @"commands:
-  click Script[.Method] [index]   call the handler a click on that object invokes (the index-th active one)
+  click Script[.Method] [index]   call the handler a click on that object invokes (the index-th active one);
+                                  a button's object name clicks that button
   point Script [index]            move the pointer onto that object
   mouse X Y                       move the pointer to screen pixels
   press Key | hold Key | release Key   a key or mouse button (Mouse0) for one frame, held, or let go
@@ -121,7 +122,7 @@ namespace Player
         public static Component Find(string typeName, int index = 0)
         {
             return Engine.ActiveObjects.SelectMany(o => o.GetComponents<Component>())
-                .Where(c => c.GetType().Name == typeName)
+                .Where(c => c.GetType().Name == typeName || c is Button && c.name == typeName)
                 .ElementAtOrDefault(index) ?? throw new ArgumentException($"no active {typeName} #{index}");
         }
 
@@ -131,6 +132,11 @@ namespace Player
         /// </summary>
         public static void Click(Component component, string method = null)
         {
+            if (method == null && component is Button button)
+            {
+                button.onClick.Invoke();
+                return;
+            }
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             var methods = component.GetType().GetMethods(flags);
             var handler = method != null
@@ -141,11 +147,14 @@ namespace Player
             if (handler == null)
                 throw new ArgumentException($"{component.GetType().Name} has no handler {method}");
             var arguments = handler.GetParameters()
-                .Select(p => p.ParameterType == typeof(GameObject) ? component.gameObject : Activator.CreateInstance(p.ParameterType))
+                .Select(p => p.ParameterType == typeof(GameObject) ? component.gameObject : Blank(p.ParameterType))
                 .ToArray();
             if (handler.Invoke(component, arguments) is IEnumerator routine && component is MonoBehaviour behaviour)
                 behaviour.StartCoroutine(routine);
         }
+
+        /// <summary>A blank event: its constructor gets nulls (an event's EventSystem).</summary>
+        static object Blank(Type type) => Activator.CreateInstance(type, type.GetConstructors()[0].GetParameters().Select(_ => (object)null).ToArray());
 
         void PrintScreen()
         {

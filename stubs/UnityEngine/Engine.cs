@@ -477,7 +477,8 @@ namespace UnityEngine
 
         internal static Object LoadAsset(string path, Type type)
         {
-            if (_prefabs.TryGetValue(path, out var build))
+            // A registered prefab answers only for a type it carries (a path may also name an asset of another type).
+            if (_prefabs.TryGetValue(path, out var build) && (type == null || !typeof(Component).IsAssignableFrom(type) || LoadAsset(path, null) is GameObject carrier && carrier.GetComponent(type) != null))
             {
                 if (!_assets.TryGetValue(path, out var asset))
                 {

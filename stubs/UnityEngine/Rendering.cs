@@ -41,7 +41,8 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Keeps its modules' values and whether it plays; it never has a live particle.</summary>
+    /// <summary>Keeps its modules' values and whether it plays; it never has a live particle. Its renderer comes with it.</summary>
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         float _simulationSpeed = 1f;
