@@ -160,6 +160,8 @@ namespace Player
         {
             foreach (var root in Engine.ActiveObjects.Where(o => o.transform.parent == null))
                 Print(root.transform, 0);
+            foreach (var label in Engine.GuiLabels)
+                _out.WriteLine("gui: " + label);
         }
 
         void Print(Transform t, int depth)

@@ -36,14 +36,20 @@ namespace Player
             Obj("Data", null, typeof(GameDataManager), typeof(LocalizationDataManager));
             var state = Obj("SceneState", null, typeof(SceneStateController), typeof(InputController), typeof(ShowPlayerData)).transform;
             var controller = state.GetComponent<SceneStateController>();
-            Obj("FadeScreen", state, typeof(Image), typeof(FadeScreen));
+            Obj("FadeScreen", state, typeof(Image), typeof(FadeScreen), typeof(SceneFadeComponent));
+            Obj("Debug", state, typeof(ShowFps), typeof(QualityTest));
             controller.BackgroundAudio = Obj("BackgroundAudio", state, typeof(AudioSource));
             controller.CanvasCamera = Obj("CanvasCamera", state, typeof(Camera)).GetComponent<Camera>();
             Screen("Tutorial", state, typeof(TutorialController));
 
-            controller.Logo = Screen("Logo", state);
-            controller.Menu = Screen("Menu", state, typeof(ButtonEvents));
-            Label("NewGame", controller.Menu.transform, typeof(StartButtonText));
+            controller.Logo = Screen("Logo", state, typeof(CanvasGroup), typeof(FadeInFromStartComponent));
+            var logoFade = controller.Logo.GetComponent<FadeInFromStartComponent>();
+            logoFade.TimeFromStartSec = 0.2f;
+            logoFade.LerpTimeSec = 0.5f;
+            controller.Menu = Screen("Menu", state, typeof(ButtonEvents), typeof(CanvasGroup), typeof(FadeInComponent));
+            controller.Menu.GetComponent<FadeInComponent>().LerpTimeSec = 0.5f;
+            Label("NewGame", controller.Menu.transform, typeof(StartButtonText), typeof(AudioBtnEvents));
+            Obj("Clouds", controller.Menu.transform, typeof(SpriteRenderer), typeof(HorizontalRotateComponent));
             Label("Settings", controller.Menu.transform, typeof(TextLocalizationComponent)).GetComponent<TextLocalizationComponent>().LocalizationKey = "Settings";
             Label("Exit", controller.Menu.transform, typeof(TextLocalizationComponent)).GetComponent<TextLocalizationComponent>().LocalizationKey = "Exit";
 
@@ -89,6 +95,14 @@ namespace Player
             Obj("Data", null, typeof(GameDataManager), typeof(LocalizationDataManager));
             var lobby = Obj("Lobby", null, typeof(LobbyController)).GetComponent<LobbyController>();
             lobby.MissionSelectWindow = Screen("MissionSelectWindow", lobby.transform);
+            lobby.ObjectsGoesLeft = new[] { Obj("Hills", lobby.transform, typeof(Animator), typeof(AnimatorRandomStart)).transform };
+            lobby.ObjectsGoesRight = new[] { Obj("Forest", lobby.transform, typeof(Animator), typeof(AnimatorRandomStart)).transform };
+            var title = Obj("Title", lobby.transform, typeof(Image), typeof(ImageColorLerpComponent)).GetComponent<ImageColorLerpComponent>();
+            title.LerpTimeSec = 1;
+            title.StartColor = new Color(0, 0, 0, 0);
+            var sky = Obj("Sky", lobby.transform, typeof(SpriteRenderer), typeof(ColorLerpComponent)).GetComponent<ColorLerpComponent>();
+            sky.LerpTimeSec = 1;
+            sky.StartColor = Color.black;
             Link();
         }
 

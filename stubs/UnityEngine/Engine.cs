@@ -11,6 +11,7 @@
 //   SetKey(KeyCode, bool held), SetMouseButton(int, bool held), SetPointer(Vector3 screenPosition),
 //   SetAxis(string name, float value)                     input as seen by the next frames (Down/Up are worked out).
 //   ClickGui(string text)                                 the OnGUI button whose text contains this is pressed once.
+//   GuiLabels                                             the OnGUI labels drawn in the last frame.
 //   QuitRequested                                         true once Application.Quit was called.
 //   ActiveObjects                                         the scene's active objects, in creation order.
 //   Exceptions                                            exceptions thrown by the game's scripts (logged, as Unity does).
@@ -63,6 +64,7 @@ namespace UnityEngine
         public static void SetPointer(Vector3 screenPosition) => Input.mousePosition = screenPosition;
         public static void SetAxis(string name, float value) => Input.Axes[name] = value;
         public static void ClickGui(string text) => GUILayout.Clicked = text;
+        public static IEnumerable<string> GuiLabels => GUILayout.Drawn;
 
         public static void LoadScene(int index)
         {
@@ -127,6 +129,7 @@ namespace UnityEngine
             ResumeCoroutines(false);
             RunTimers();
             Broadcast("LateUpdate");
+            GUILayout.Drawn.Clear();
             Broadcast("OnGUI");
             EndOfFrame();
         }

@@ -40,9 +40,10 @@ namespace UnityEngine
             return true;
         }
 
-        public static void Label(string text, GUIStyle style)
-        {
-        }
+        /// <summary>The labels drawn in the last OnGUI pass, for the player's screen.</summary>
+        internal static readonly System.Collections.Generic.List<string> Drawn = new System.Collections.Generic.List<string>();
+
+        public static void Label(string text, GUIStyle style) => Drawn.Add(text);
     }
 
     public static class QualitySettings
