@@ -29,6 +29,7 @@ namespace Player
             Engine.RegisterScene(2, "Generator", GeneratorScene.Build);
             Engine.RegisterPrefab("_scenes/settings/LanguageButton", () => Obj("LanguageButton", null, typeof(LanguageButton)));
             BattleScene.RegisterPrefabs();
+            BattleExtras.RegisterPrefabs();
         }
 
         static void BuildMain()
@@ -64,6 +65,7 @@ namespace Player
             controller.Settings = Screen("Settings", state, typeof(OptionsController), typeof(SettingsController));
             controller.Main = Screen("Main", state);
             BattleScene.Build(controller.Main.transform);
+            BattleExtras.Build(controller.Main.transform);
             Link();
         }
 

@@ -32,8 +32,16 @@ namespace SceneMain.Containers
             return store.Count > 0 ? store.Pop() : Create(bulletCode);
         }
 
+        /// <summary>
+        /// A bullet made outside the pool starts the store of its code.
+        /// </summary>
         public void ReturnToSotrage(BulletPrefab bullet)
         {
+            if (!_storage.ContainsKey(bullet.Code))
+            {
+                _storage.Add(bullet.Code, new Stack<BulletPrefab>());
+            }
+
             _storage[bullet.Code].Push(bullet);
         }
 
