@@ -22,6 +22,7 @@ namespace Player
     public static class BattleScene
     {
         const string OrxGraphName = "OrxGraph";
+        const float DeathClipSec = 1f;
 
         public static void RegisterPrefabs()
         {
@@ -50,6 +51,7 @@ namespace Player
             {
                 var camp = Prefab("CampPrefab", typeof(CampPrefab));
                 camp.GetComponent<CampPrefab>().CampWorldObjectPrefab = Prefab("CampWorldObject", typeof(PointOrxDetector), typeof(BoxCollider));
+                camp.GetComponent<CampPrefab>().CampWorldObjectPrefab.GetComponent<PointOrxDetector>().TriggerMask = LayerMask.GetMask("3D Orx");
                 return camp;
             });
             Engine.RegisterPrefab("Gold2DPrefab", () => Prefab("Gold2DPrefab", typeof(Text)));
@@ -65,14 +67,35 @@ namespace Player
                 Engine.RegisterPrefab(obstacle, () =>
                 {
                     var root = Prefab(obstacle);
-                    Child("Body", root, "3D Buidings", typeof(BoxCollider));
+                    Child("Body", root, "3D Buidings", typeof(BoxCollider), typeof(ObstaclePrefab));
                     return root;
                 });
             }
-            foreach (var orc in new[] { "orc", "orc_archer", "orc_mage" })
-                Engine.RegisterPrefab(orc, () => Unit(orc, "3D Orx", orc == "orc_mage" ? typeof(OrxMage) : typeof(OrxPrefab)));
+            // Units: orcs hit buildings and warriors, warriors hit orcs. Their 2D mirrors are the blank placeholders
+            // under the same name, whose death clip ends in OnDeathAnimationEnds.
+            foreach (var orc in new[] { "orc", "orc_archer", "orc_mage", "orc_chief" })
+            {
+                Engine.RegisterPrefab(orc, () => Unit(orc, "3D Orx", LayerMask.GetMask("3D Buidings", "3D Warriors"), orc == "orc_mage" ? typeof(OrxMage) : typeof(OrxPrefab)));
+                Load<OrxPrefab2D>(orc).Animator.EndEvents["Die"] = ("OnDeathAnimationEnds", DeathClipSec);
+            }
             foreach (var warrior in new[] { "militia", "knight" })
-                Engine.RegisterPrefab(warrior, () => Unit(warrior, "3D Orx", typeof(WarriorPrefab)));
+            {
+                Engine.RegisterPrefab(warrior, () => Unit(warrior, "3D Warriors", LayerMask.GetMask("3D Orx"), typeof(WarriorPrefab)));
+                Load<WarriorPrefab2D>(warrior).Animator.EndEvents["Die"] = ("OnDeathAnimationEnds", DeathClipSec);
+            }
+            foreach (var bullet in new[] { "arrow", "orc_arrow" })
+            {
+                Engine.RegisterPrefab(bullet, () =>
+                {
+                    var go = Prefab(bullet, typeof(BulletPrefab), typeof(DamageSourceComponent));
+                    var script = go.GetComponent<BulletPrefab>();
+                    script.DamageSource = go.GetComponent<DamageSourceComponent>();
+                    script.EnemyArrow = bullet == "orc_arrow";
+                    script.AccuracyRange = 0.1f;
+                    script.DamageDistanceDetect = 0.5f;
+                    return go;
+                });
+            }
         }
 
         public static void Build(Transform main)
@@ -140,6 +163,11 @@ namespace Player
             windows.WinWindow = Window("WinWindow", windows.transform);
             windows.WinCampaignWindow = Window("WinCampaignWindow", windows.transform);
             windows.LoseWindow = Window("LoseWindow", windows.transform);
+            Button("Next", windows.WinWindow.transform, windows.OnCLick_Next);
+            Button("Quit", windows.WinCampaignWindow.transform, windows.OnCLick_Quit);
+            Button("Retry", windows.LoseWindow.transform, windows.OnCLick_Retry);
+            Button("Quit", windows.LoseWindow.transform, windows.OnCLick_Quit);
+            Button("AbandonRun", windows.LoseWindow.transform, windows.OnCLick_AbandonRun);
             windows.DemoFinWindowWindow = Window("DemoFinWindow", windows.transform, typeof(DemoFinController)).GetComponent<DemoFinController>();
             windows.CastlePartUpgradeWindow = Window("CastleUpgradeWindow", windows.transform, typeof(CastleUpgradeWindow)).GetComponent<CastleUpgradeWindow>();
             windows.CardSelectWindow = Window("CardSelectWindow", windows.transform, typeof(CardSelectWindow)).GetComponent<CardSelectWindow>();
@@ -212,10 +240,11 @@ namespace Player
             return Child("Image", owner.gameObject, "2D Buildings", typeof(SpriteRenderer), typeof(HighlightComponent)).GetComponent<SpriteRenderer>();
         }
 
-        static GameObject Unit(string name, string layer, Type script)
+        static GameObject Unit(string name, string layer, int aimLayers, Type script)
         {
             var unit = Prefab(name, script, typeof(AimComponent), typeof(DelayedDamageSourceComponent), typeof(BoxCollider), typeof(Seeker), typeof(AIPath), typeof(AIDestinationSetter));
             unit.layer = LayerMask.NameToLayer(layer);
+            unit.GetComponent<DelayedDamageSourceComponent>().AimLayers = aimLayers;
             return unit;
         }
     }

@@ -11,18 +11,18 @@ using UnityEngine;
 namespace Tests
 {
     /// <summary>
-    /// Reaches a started mission m1 (map1) quickly: a fresh player and campaign, scene 0 starting on the battle screen.
+    /// Reaches a started mission (m1 on map1 unless told) quickly: a fresh player and campaign, scene 0 starting on the battle screen.
     /// </summary>
     public static class BattleGame
     {
-        public static GamePlayer Start(bool tutorial = false)
+        public static GamePlayer Start(bool tutorial = false, string mission = "m1")
         {
             TestGame.LoadData();
             PlayerService.ClearPlayer();
             if (!tutorial)
                 PlayerService.HideTutorial();
             PlayerService.StartCampaign();
-            PlayerService.StartMission("m1");
+            PlayerService.StartMission(mission);
             SceneStateController.StartFromMainOnReload();
             var player = new GamePlayer(TextWriter.Null);
             player.Start(null);

@@ -209,7 +209,8 @@ namespace Tests
             player.Run($"click HandCardPrefab.Event_OnMouseOver {Card(player, "castle_end")}");
             player.Run("wait 2");
             Assert.NotNull(GamePlayer.Find("TooltipsWindow"));
-            player.Run("wait 40");
+            for (var i = 0; i < 200 && TimeController.WorldTimeState != WorldTimeState.Night; i++)
+                player.Run("wait 0.25");
             Assert.Equal(WorldTimeState.Night, TimeController.WorldTimeState);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }

@@ -8,7 +8,7 @@ namespace UnityEngine
         public float length => 0f;
     }
 
-    /// <summary>Play marks it playing until Stop (no clip has a length here).</summary>
+    /// <summary>Play (or PlayOneShot) marks it playing until Stop (no clip has a length here).</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -18,9 +18,7 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
 
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
+        public void PlayOneShot(AudioClip clip) => isPlaying = true;
     }
 }
 

@@ -6,7 +6,7 @@ namespace UnityEngine
         static readonly string[] _names =
         {
             "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-            "2D Tile Body", "2D Buildings", "2D Drafts", "3D Orx", "3D Buidings"
+            "2D Tile Body", "2D Buildings", "2D Drafts", "3D Orx", "3D Buidings", "3D Warriors"
         };
 
         public int value;

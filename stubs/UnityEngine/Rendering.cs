@@ -140,7 +140,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its parameters, speed and last played state; no clip runs, so no animation event fires.</summary>
+    /// <summary>
+    /// Keeps its parameters, speed and last played state; no clip runs. Animation events: only the end events a prefab
+    /// declares in EndEvents fire (a trigger's clip ends after Seconds of game time and calls Method on the scripts of
+    /// the animator's object, if it is still active), e.g. a unit's "Die" clip ending in OnDeathAnimationEnds.
+    /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
@@ -148,10 +152,21 @@ namespace UnityEngine
         string _state;
 
         public float speed = 1f;
+        public Dictionary<string, (string Method, float Seconds)> EndEvents = new Dictionary<string, (string Method, float Seconds)>();
 
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public void SetFloat(string name, float value) => _parameters[name] = value;
-        public void SetTrigger(string name) => _parameters[name] = true;
+
+        public void SetTrigger(string name)
+        {
+            _parameters[name] = true;
+            if (EndEvents.TryGetValue(name, out var end))
+                Engine.After(end.Seconds, gameObject.GetComponent<MonoBehaviour>(), () =>
+                {
+                    if (gameObject.activeInHierarchy)
+                        gameObject.SendMessage(end.Method, null, SendMessageOptions.DontRequireReceiver);
+                });
+        }
         public bool GetBool(string name) => _parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void Play(string stateName) => _state = stateName;
 

@@ -33,7 +33,7 @@ namespace SceneMain.Prefabs.Units
                 case UnitState.Walking:
                     // Arrival is within 0.5 units of the tile centre; only the first mage to
                     // arrive claims it, and a later one picks a new target.
-                    if (Vector3.Distance(transform.position, _lockedTile.Location.ConvertToMapPoint()) < 0.5f)
+                    if (Vector3.Distance(transform.position, MapHelper.ConvertToMapPoint(_lockedTile.Location)) < 0.5f)
                     {
                         if (!MainController.Instance.AstarOrxController.LockedTiles.Contains(_lockedTile))
                         {
@@ -107,11 +107,11 @@ namespace SceneMain.Prefabs.Units
             if (posibleTiles.Count != 0)
             {
                 var closestTilePoint = posibleTiles
-               .OrderBy(x => Vector3.Distance(transform.position, x.ConvertToMapPoint()))
+               .OrderBy(x => Vector3.Distance(transform.position, MapHelper.ConvertToMapPoint(x)))
                 .FirstOrDefault(x => !MainController.Instance.Stage.Tiles[x].isLocked);
 
                 _lockedTile = MainController.Instance.Stage.Tiles[closestTilePoint];
-                AiSeeker.StartPath(transform.position, _lockedTile.Location.ConvertToMapPoint());
+                AiSeeker.StartPath(transform.position, MapHelper.ConvertToMapPoint(_lockedTile.Location));
                 CurrentUnitState = UnitState.Walking;
             }
             else
