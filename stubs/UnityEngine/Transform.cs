@@ -110,8 +110,12 @@ namespace UnityEngine
             _parent = null;
         }
 
+        /// <summary>A child by name, or a descendant by a path of names such as "Canvas/Gold".</summary>
         public Transform Find(string n)
         {
+            var slash = n.IndexOf('/');
+            if (slash >= 0)
+                return Find(n.Substring(0, slash))?.Find(n.Substring(slash + 1));
             foreach (var child in Children)
             {
                 if (child.name == n)
