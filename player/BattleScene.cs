@@ -38,7 +38,9 @@ namespace Player
             });
             Engine.RegisterPrefab("HandCardPrefab", () =>
             {
-                var card = Prefab("HandCardPrefab", typeof(HandCardPrefab));
+                var card = Prefab("HandCardPrefab", typeof(HandCardPrefab), typeof(Animator));
+                // The "Exhaust" clip ends by hiding the card.
+                card.GetComponent<Animator>().EndEvents["Exhaust"] = ("Deactivate", 1f);
                 card.GetComponent<HandCardPrefab>().CardPrefab = Card("CardPrefab", card.transform).GetComponent<CardPrefab>();
                 card.GetComponent<HandCardPrefab>().RectTransform = (RectTransform)card.transform;
                 return card;

@@ -67,6 +67,14 @@ namespace Tests
             player.Run($"click HandCardPrefab.Event_EndDrag {card}");
         }
 
+        /// <summary>Plays the card onto (x, y) and confirms it there.</summary>
+        public static void Place(GamePlayer player, string code, int x, int y)
+        {
+            Drag(player, Card(player, code), x, y);
+            if (Main.TileController.Items[new Point(x, y)].CurrentMode == TilePrefab.Mode.Draft)
+                player.Run($"click TilePrefab.OnClick_Confirm {Tile(x, y)}");
+        }
+
         static void Assert(bool condition, string message)
         {
             if (!condition)

@@ -52,13 +52,6 @@ namespace Tests
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
 
-        /// <summary>Plays the card onto (x, y) and confirms it there.</summary>
-        static void Place(GamePlayer player, string code, int x, int y)
-        {
-            Drag(player, Card(player, code), x, y);
-            if (Main.TileController.Items[new Point(x, y)].CurrentMode == TilePrefab.Mode.Draft)
-                player.Run($"click TilePrefab.OnClick_Confirm {Tile(x, y)}");
-        }
 
         [Fact]
         public void TwoCastleEndsCloseANewCastleWithTowers()

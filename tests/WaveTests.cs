@@ -16,12 +16,6 @@ namespace Tests
     /// <summary>The battle's second half: waves, orcs, towers, camps, and the mission's win and loss.</summary>
     public class WaveTests
     {
-        static void Place(GamePlayer player, string code, int x, int y)
-        {
-            Drag(player, Card(player, code), x, y);
-            if (Main.TileController.Items[new Point(x, y)].CurrentMode == TilePrefab.Mode.Draft)
-                player.Run($"click TilePrefab.OnClick_Confirm {Tile(x, y)}");
-        }
 
         static int Alive => Main.OrxController.Items.Count(x => x.IsAlive);
 
@@ -93,6 +87,7 @@ namespace Tests
         {
             var player = Start();
             Place(player, "field", 2, 0);
+            Place(player, "field", 3, 0);
             Drag(player, Card(player, "militia"), 2, 0);
             player.Run("wait 1");
             var camp = Main.DefendersAI.Camps[new Point(2, 0)];
@@ -119,7 +114,6 @@ namespace Tests
             Assert.Equal(gold - 1, Main.GoldController.CurrentGold);
 
             player.Run("wait 5");
-            Place(player, "field", 3, 0);
             player.Run("click CampPrefab.OnClick_Select");
             player.Run($"click TilePrefab.OnClick_Select {Tile(3, 0)}");
             Assert.Equal(new Point(3, 0), camp.TilePosition);
