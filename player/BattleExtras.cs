@@ -43,6 +43,7 @@ namespace Player
             var shot = Scenes.Obj("ShotTesting", main, typeof(ShotTesting)).GetComponent<ShotTesting>();
             shot.bulletPrefab = Resources.Load<GameObject>("TestBullet");
             shot.target = Scenes.Obj("ShotTarget", shot.transform, typeof(AimComponent)).GetComponent<AimComponent>();
+            shot.target.transform.localPosition = new Vector3(3, 2, 0);
 
             main.Find("Weather").gameObject.AddComponent<Wind>();
             var effects = main.Find("Effects");
@@ -55,6 +56,8 @@ namespace Player
             var tooltip = Scenes.Obj("Coin", main.Find("Canvas/Gold"), typeof(CoinPrefab), typeof(ObjectTooltipsWindow)).GetComponent<ObjectTooltipsWindow>();
             tooltip.TooltipsCode = "tip_road";
             tooltip.Init = true;
+            tooltip.Window = Scenes.Obj("CoinTooltip", tooltip.transform.parent, typeof(TooltipsWindow)).GetComponent<TooltipsWindow>();
+            tooltip.Window.gameObject.SetActive(false);
         }
     }
 }

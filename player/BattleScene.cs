@@ -38,11 +38,12 @@ namespace Player
             });
             Engine.RegisterPrefab("HandCardPrefab", () =>
             {
-                var card = Prefab("HandCardPrefab", typeof(HandCardPrefab), typeof(Animator));
+                var card = Prefab("HandCardPrefab", typeof(HandCardPrefab), typeof(Animator), typeof(SceneMain.UI.Hand.CurveFly));
                 // The "Exhaust" clip ends by hiding the card.
                 card.GetComponent<Animator>().EndEvents["Exhaust"] = ("Deactivate", 1f);
                 card.GetComponent<HandCardPrefab>().CardPrefab = Card("CardPrefab", card.transform).GetComponent<CardPrefab>();
                 card.GetComponent<HandCardPrefab>().RectTransform = (RectTransform)card.transform;
+                card.GetComponent<HandCardPrefab>().CurveFly = card.GetComponent<SceneMain.UI.Hand.CurveFly>();
                 return card;
             });
             Engine.RegisterPrefab("CardPrefab", () => Card("CardPrefab", null));
@@ -190,7 +191,7 @@ namespace Player
             return window;
         }
 
-        static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+        public static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
         {
             var button = Scenes.Obj(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
             button.onClick.AddListener(onClick);

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Player
@@ -25,6 +26,8 @@ namespace Player
   quit";
 
         readonly TextWriter _out;
+        /// <summary>The pointer's event, as an event system keeps it: what the pointer is over.</summary>
+        readonly PointerEventData _pointer = new PointerEventData(null);
         int _exceptionsSeen;
         bool _quit;
 
@@ -63,6 +66,11 @@ namespace Player
             {
                 _out.WriteLine("? " + e.Message);
             }
+            catch (Exception e)
+            {
+                // A clicked handler's exception is logged and the player goes on, as in Unity.
+                Engine.Exceptions.Add(e is TargetInvocationException ? e.InnerException : e);
+            }
             ReportExceptions();
         }
 
@@ -76,11 +84,15 @@ namespace Player
                     Engine.RunFrame();
                     break;
                 case "point":
-                    var target = Find(args[0], Index(args, 1)).transform.position;
-                    Engine.SetPointer(Camera.main.WorldToScreenPoint(target));
+                    var target = Find(args[0], Index(args, 1)).gameObject;
+                    Engine.SetPointer(Camera.main.WorldToScreenPoint(target.transform.position));
+                    _pointer.pointerEnter = target;
+                    foreach (var handler in target.GetComponents<IPointerEnterHandler>())
+                        handler.OnPointerEnter(_pointer);
                     Engine.RunFrame();
                     break;
                 case "mouse":
+                    _pointer.pointerEnter = null;
                     Engine.SetPointer(new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0));
                     Engine.RunFrame();
                     break;
@@ -147,7 +159,8 @@ namespace Player
             if (handler == null)
                 throw new ArgumentException($"{component.GetType().Name} has no handler {method}");
             var arguments = handler.GetParameters()
-                .Select(p => p.ParameterType == typeof(GameObject) ? component.gameObject : Blank(p.ParameterType))
+                .Select(p => p.ParameterType == typeof(GameObject) ? component.gameObject
+                    : p.ParameterType == typeof(PointerEventData) ? new PointerEventData(null) { pointerEnter = component.gameObject } : Blank(p.ParameterType))
                 .ToArray();
             if (handler.Invoke(component, arguments) is IEnumerator routine && component is MonoBehaviour behaviour)
                 behaviour.StartCoroutine(routine);

@@ -41,7 +41,10 @@ namespace Player
             Obj("Debug", state, typeof(ShowFps), typeof(QualityTest));
             controller.BackgroundAudio = Obj("BackgroundAudio", state, typeof(AudioSource));
             controller.CanvasCamera = Obj("CanvasCamera", state, typeof(Camera)).GetComponent<Camera>();
-            Screen("Tutorial", state, typeof(TutorialController));
+            var tutorial = Screen("Tutorial", state, typeof(TutorialController)).GetComponent<TutorialController>();
+            tutorial.NextButton = BattleScene.Button("NextButton", tutorial.transform, tutorial.Next_onClick).gameObject;
+            tutorial.SkipButton = BattleScene.Button("SkipButton", tutorial.transform, tutorial.Close_onClick).gameObject;
+            tutorial.CloseButton = BattleScene.Button("CloseButton", tutorial.transform, tutorial.Close_onClick).gameObject;
 
             controller.Logo = Screen("Logo", state, typeof(CanvasGroup), typeof(FadeInFromStartComponent));
             var logoFade = controller.Logo.GetComponent<FadeInFromStartComponent>();

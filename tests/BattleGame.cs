@@ -33,6 +33,9 @@ namespace Tests
 
         public static MainController Main => MainController.Instance;
 
+        /// <summary>The hand cards on screen.</summary>
+        public static int ShownCards => Engine.ActiveObjects.Count(o => o.GetComponent<HandCardPrefab>() != null);
+
         /// <summary>The player's index of the first active script of the type that matches.</summary>
         public static int Index(string type, Func<Component, bool> match)
         {

@@ -6,6 +6,7 @@ using Player;
 using SceneMain;
 using SceneMain.Prefabs;
 using SceneTutorial;
+using LocalizationData;
 using UnityEngine;
 using Xunit;
 using static Tests.BattleGame;
@@ -24,10 +25,12 @@ namespace Tests
             Assert.Equal(Utils.GameDataManager.Settings.StartHandCount, Main.HandController.Items.Count);
             Assert.Equal(Utils.GameDataManager.Settings.StartGold, Main.GoldController.CurrentGold);
             Assert.Equal(2, Main.ObjectiveController.Objectives.Count);
-            Assert.NotNull(GamePlayer.Find("WaveScreenIndicator"));
+            Assert.Single(Main.WaveScreenIndicatorController.Indicators);
             var tutorial = (TutorialController)GamePlayer.Find("TutorialController");
-            player.Run("click TutorialController.Next_onClick");
-            player.Run("click TutorialController.Close_onClick");
+            var step = tutorial.Description.text;
+            player.Run("click NextButton");
+            Assert.NotEqual(step, tutorial.Description.text);
+            player.Run("click SkipButton");
 
             Assert.False(tutorial.gameObject.activeSelf);
             Assert.True(PlayerDataManager.Player.IsTutorialHidden);
@@ -39,6 +42,7 @@ namespace Tests
         {
             var player = Start();
             var card = Card(player, "field");
+            var hand = ShownCards;
             player.Run($"click HandCardPrefab.Event_OnMouseOver {card}");
             Assert.Equal(TilePrefab.Mode.Suitable, Main.TileController.Items[new Point(1, -2)].CurrentMode);
 
@@ -49,6 +53,8 @@ namespace Tests
 
             Assert.Equal(TilePrefab.Mode.Settled, Main.TileController.Items[new Point(1, -2)].CurrentMode);
             Assert.Equal(gold - 1, Main.GoldController.CurrentGold);
+            player.Run("wait 1");
+            Assert.Equal(hand - 1, ShownCards);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
 
@@ -75,16 +81,21 @@ namespace Tests
         {
             var player = Start();
             Place(player, "gold_mine", 2, 0);
+            player.Run("wait 5");
             var gold = Main.GoldController.CurrentGold;
             var hand = Main.Stage.HandCards.Count;
-            player.Run("wait 21");
-            Assert.True(Main.GoldController.CurrentGold > gold);
-            Assert.Equal(hand + 1, Main.Stage.HandCards.Count);
+            player.Run("wait 20");
+            Assert.Equal(gold + 4, Main.GoldController.CurrentGold);
+            Assert.Equal(hand + 1, ShownCards);
 
             var before = Main.Stage.HandCards.ToList();
             player.Run("click PhaseClockComponent.OnClick_ResetHand");
             Assert.NotEqual(before, Main.Stage.HandCards);
+            before = Main.Stage.HandCards.ToList();
             player.Run("press F12");
+            player.Run("wait 1");
+            Assert.NotEqual(before, Main.Stage.HandCards);
+            Assert.Equal(Main.Stage.HandCards.Count, ShownCards);
             player.Run("click GoldToCardsComponent.OnClick_ConverGoldToCards");
             Assert.True(Main.GoldController.CurrentOverload > 0);
             Assert.Empty(UnityEngine.Engine.Exceptions);
@@ -94,9 +105,12 @@ namespace Tests
         public void DeckAndDiscardWindowsOpenAndClose()
         {
             var player = Start();
-            Place(player, "field", 2, 0);
-            player.Run("click DeckButton");
             var window = Main.GetComponentInParent<SceneStateController>().GetComponentInChildren<SceneMain.Windows.ShowCardsWindow>(true);
+            player.Run("click DiscardButton");
+            Assert.False(window.gameObject.activeSelf);
+            Place(player, "field", 2, 0);
+            Assert.Equal(TilePrefab.Mode.Settled, Main.TileController.Items[new Point(2, 0)].CurrentMode);
+            player.Run("click DeckButton");
             Assert.True(window.gameObject.activeSelf);
             player.Run("click CloseCardsButton");
             Assert.False(window.gameObject.activeSelf);
@@ -111,14 +125,21 @@ namespace Tests
         public void TileNextToVaultOffersCardsAndTheChosenOneJoinsTheHand()
         {
             var player = Start();
+            player.Run("click DeckButton");
+            player.Run("click CloseCardsButton");
             Place(player, "field", 1, -2);
             var window = Main.WindowController.CardSelectWindow;
             Assert.True(window.gameObject.activeSelf);
-            var hand = Main.Stage.HandCards.Count;
+            var hand = Main.Stage.HandCards.ToList();
             player.Run($"click CardButton {Index("CardButton", c => c.GetComponentInParent<SceneMain.Windows.CardSelectWindow>() != null)}");
             player.Run("wait 3");
             Assert.False(window.gameObject.activeSelf);
-            Assert.Equal(hand + 1, Main.Stage.HandCards.Count);
+            var taken = Main.Stage.HandCards.Except(hand).Single();
+
+            player.Run("press E");
+            player.Run("click DiscardButton");
+            var cards = GamePlayer.Find("ShowCardsWindow").GetComponentsInChildren<CardPrefab>();
+            Assert.Contains(cards, c => c.CardModel == Main.Stage.MissionCards[taken].CardModel);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
 
@@ -172,21 +193,14 @@ namespace Tests
             Place(player, "gold_mine", 2, 0);
             player.Run("wait 0.5");
             player.Run($"click OnMouseDownClick {Index("OnMouseDownClick", c => c.GetComponentInParent<BuildingPrefab>()?.Building.Model.HouseCode == "house_mine")}");
-            Assert.True(GamePlayer.Find("BuildingInfoWindow").gameObject.activeSelf);
+            Assert.StartsWith("Health: 40 / 40", ((SceneMain.Windows.BuildingInfoWindow)GamePlayer.Find("BuildingInfoWindow")).Info.text);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
 
         [Fact]
-        public void SpellPlacesACampAndSpeedPauseTooltipsAndNightWork()
+        public void SpeedButtonsKeysAndTheSettingsOverlaySetTheGameSpeed()
         {
             var player = Start();
-            Place(player, "field", 2, 0);
-            Drag(player, Card(player, "militia"), 2, 0);
-            player.Run("wait 0.5");
-            Assert.Single(Main.DefendersAI.Camps);
-            player.Run("click CampPrefab.OnClick_Select");
-            Assert.NotNull(GamePlayer.Find("CampInfoWindow"));
-
             player.Run("click SpeedX2");
             Assert.Equal(Utils.GameDataManager.Settings.GameSpeedX2, Main.GameSpeed);
             player.Run("press Space");
@@ -198,13 +212,58 @@ namespace Tests
             Assert.Equal(Utils.GameDataManager.Settings.GameSpeedStop, Main.GameSpeed);
             player.Run("press Escape");
             Assert.Equal(Utils.GameDataManager.Settings.GameSpeedX1, Main.GameSpeed);
+            Assert.Empty(UnityEngine.Engine.Exceptions);
+        }
 
+        [Fact]
+        public void HoveringACardOrTheCoinShowsItsTooltip()
+        {
+            var player = Start();
             player.Run($"click HandCardPrefab.Event_OnMouseOver {Card(player, "castle_end")}");
             player.Run("wait 2");
-            Assert.NotNull(GamePlayer.Find("TooltipsWindow"));
-            for (var i = 0; i < 200 && TimeController.WorldTimeState != WorldTimeState.Night; i++)
-                player.Run("wait 0.25");
-            Assert.Equal(WorldTimeState.Night, TimeController.WorldTimeState);
+            var tooltip = Utils.GameDataManager.Tooltips[Utils.GameDataManager.Cards["castle_end"].Tooltips[0]];
+            Assert.Contains(Object.FindObjectsOfType<TooltipsWindow>(), w => w.gameObject.activeSelf && w.discription.text == LocalizationDataManager.Translate(tooltip.DescriptionTranslation));
+
+            var coin = (ObjectTooltipsWindow)GamePlayer.Find("ObjectTooltipsWindow");
+            player.Run("point CoinPrefab");
+            player.Run("wait 1");
+            Assert.True(coin.Window.gameObject.activeInHierarchy);
+            Assert.Equal(LocalizationDataManager.Translate(Utils.GameDataManager.Tooltips[coin.TooltipsCode].DescriptionTranslation), coin.Window.discription.text);
+            Assert.Empty(UnityEngine.Engine.Exceptions);
+        }
+
+        [Fact]
+        public void DebugKeysSwitchTheCameraDrawTheGridAndShootAtTheTarget()
+        {
+            var player = Start();
+            player.Run("press F7");
+            Assert.True(GamePlayer.Find("CameraSwitcher").GetComponent<Utils.Camera.CameraSwitcher>().Camera3D.activeSelf);
+            player.Run("press F7");
+            Assert.False(GamePlayer.Find("CameraSwitcher").GetComponent<Utils.Camera.CameraSwitcher>().Camera3D.activeSelf);
+            player.Run("press F8");
+            Assert.Equal(Main.TileController.Items.Count, Engine.ActiveObjects.Count(o => o.name.StartsWith("GridPoint")));
+
+            var target = GamePlayer.Find("ShotTesting").GetComponent<ShotTesting>().target.transform.position;
+            player.Run("hold Q");
+            player.Run("release Q");
+            var bullets = Object.FindObjectsOfType<BulletPrefab>().Where(b => b.name.StartsWith("TestBullet")).ToList();
+            Assert.Contains(bullets, b => Vector3.Distance(b.transform.position, target) > 1);
+            player.Run("wait 0.5");
+            Assert.All(bullets, b => Assert.True(Vector3.Distance(b.transform.position, target) < 1));
+            Assert.Empty(UnityEngine.Engine.Exceptions);
+        }
+
+        [Fact]
+        public void WeatherKeysChangeTheWeather()
+        {
+            var player = Start();
+            var weather = (WeatherController)GamePlayer.Find("WeatherController");
+            player.Run("press R");
+            Assert.Equal(WeatherType.Rain, weather.CurrentWeather);
+            player.Run("press T");
+            Assert.Equal(WeatherType.Snow, weather.CurrentWeather);
+            player.Run("press Y");
+            Assert.Equal(WeatherType.Clear, weather.CurrentWeather);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
     }

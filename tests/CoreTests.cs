@@ -185,7 +185,7 @@ namespace Tests
             var before = _stage.GoldGenerators.Values.ToArray();
             Add("gold_mine", CardRotation.Rotation0, 2, 0);
             var generator = _stage.GoldGenerators.Values.Except(before).Single();
-            Assert.Equal(GameDataManager.CardGoldSpecs["gold_mine"].GoldPerTick, generator.ProduceGold());
+            Assert.Equal(GameDataManager.CardGoldSpecs["mine_yield"].GoldPerTick, generator.ProduceGold());
 
             _stage.Tiles[P(2, 0)].Buildings.Single().OnDestroyed();
             Assert.Equal(0, generator.ProduceGold());

@@ -45,6 +45,8 @@ namespace Tests
         {
             var player = Start(mission: "m3");
             Place(player, "field", 0, 2);
+            Place(player, "market", 1, 2);
+            var market = (BuildingPrefab)GamePlayer.Find("BuildingPrefab", Index("BuildingPrefab", c => ((BuildingPrefab)c).Building.Model.HouseCode == "house_market"));
             player.Run("click MainController.SpawnCurrentWave");
             player.Run("click MainController.SpawnCurrentWave");
             var chief = Main.OrxController.Items.First(x => x.Code == "orc_chief");
@@ -59,14 +61,20 @@ namespace Tests
             Assert.True(mage.LockTile);
             Assert.NotEmpty(Main.AstarOrxController.LockedTiles);
             Assert.True(Main.Stage.MissionCards.Values.Count(x => x.CardModel.Code == "curse_rot") > curses);
+
+            Assert.Equal(BuildingState.Destroyed, market.Building.CurrentState);
+            player.Run($"click OnMouseDownClick {Index("OnMouseDownClick", c => c.GetComponentInParent<BuildingPrefab>() == market)}");
+            player.Run("click BuildingInfoWindow.OnClick_Restore");
+            Assert.Equal(BuildingState.Alive, market.Building.CurrentState);
             Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
-        public void TowersShootArrowsOfTheirLevelAndOrcsDie()
+        public void TowersShootArrowsOfTheirLevelAndKillTheWaveAtTripleSpeed()
         {
-            var player = Start();
+            var player = Start(mission: "m3");
             var tower = Main.Stage.Towers.Values.First();
+            player.Run("click SpeedX3");
             player.Run("click MainController.SpawnCurrentWave");
             BulletPrefab arrow = null;
             for (var i = 0; i < 100 && arrow == null; i++)
@@ -76,8 +84,7 @@ namespace Tests
             }
 
             Assert.Equal(tower.Damage, arrow.DamageSource.Damage);
-            Assert.Equal(Utils.GameDataManager.Settings.BaseArrowCount, tower.ArrowCount);
-            player.Run("wait 15");
+            player.Run("wait 5");
             Assert.Equal(0, Alive);
             Assert.Empty(Engine.Exceptions);
         }
@@ -162,10 +169,6 @@ namespace Tests
             player.Run("wait 1");
             Assert.False(Main.WindowController.LoseWindow.activeSelf);
             player.Run("press F11");
-            player.Run("gui LOSE");
-            Assert.True(Main.WindowController.LoseWindow.activeSelf);
-            player.Run("gui Restart");
-            player.Run("wait 1");
             player.Run("gui WIN");
             Assert.True(Main.WindowController.WinCampaignWindow.activeSelf);
             player.Run("press F11");

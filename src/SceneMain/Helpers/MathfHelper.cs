@@ -40,10 +40,11 @@ namespace SceneMain.Helpers
 
         /// <summary>
         /// Quadratic Bezier point for t running from 1 (at start) to 0 (at end), bent towards
-        /// control.
+        /// control; t is clamped to that range.
         /// </summary>
         public static Vector3 GetCurve(float t, Vector3 end, Vector3 control, Vector3 start)
         {
+            t = Mathf.Clamp01(t);
             var u = 1 - t;
             return start * (t * t) + control * (2 * t * u) + end * (u * u);
         }

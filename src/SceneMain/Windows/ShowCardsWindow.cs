@@ -23,7 +23,7 @@ namespace SceneMain.Windows
 
         /// <summary>
         /// Cards are instantiated lazily once, covering the deck, hand and discard lists at that
-        /// moment; cards added to those lists later have no prefab, and Items throws on lookup.
+        /// moment; ShowCards makes the prefab of a card added to those lists later.
         /// </summary>
         private Dictionary<Guid, CardPrefab> Items
         {
@@ -68,15 +68,12 @@ namespace SceneMain.Windows
                 return;
             }
             
-            // The camera lock and selection block are applied before the empty check, so with an
-            // empty deck they stay on while the window stays closed.
-            MainController.Instance.Camera2DController.LockPosition();
-            MainController.Instance.IsSelectionBlocked = true;
-            
             if (MainController.Instance.Stage.DeckCards.Count < 1)
             {
                 return;
             }
+            MainController.Instance.Camera2DController.LockPosition();
+            MainController.Instance.IsSelectionBlocked = true;
             Title.text = LocalizationData.LocalizationDataManager.Translate("Deck_cards");
             TitleImage.sprite = AssetBundleLoader.GetSprite("deckTitle", false);
             // Pauses the game; HideWindow is the only place shown here that resumes it.
@@ -92,13 +89,13 @@ namespace SceneMain.Windows
         /// </summary>
         public void ShowDiscardedCards()
         {
-            MainController.Instance.Camera2DController.LockPosition();
-            MainController.Instance.IsSelectionBlocked = true;
-
             if (MainController.Instance.Stage.DiscardedCards.Count < 1)
             {
                 return;
             }
+            MainController.Instance.Camera2DController.LockPosition();
+            MainController.Instance.IsSelectionBlocked = true;
+
             Title.text = LocalizationData.LocalizationDataManager.Translate("Discarded_cards");
             TitleImage.sprite = AssetBundleLoader.GetSprite("discardedTitle", false);
             TimeController.GlobalStopGame();
@@ -128,6 +125,11 @@ namespace SceneMain.Windows
         {
             foreach (var cardGuid in cardToShowGuids)
             {
+                if (!Items.ContainsKey(cardGuid))
+                {
+                    Items.Add(cardGuid, Instantiate(CardPrefab, Container));
+                    Items[cardGuid].Init(MainController.Instance.Stage.MissionCards[cardGuid].CardModel, cardGuid, null);
+                }
                 Items[cardGuid].ShowCard();
             }
         }
