@@ -17,8 +17,9 @@ namespace Player
         public const string Help = @"commands:
   click Script[.Method] [index]   call the handler a click on that object invokes (the index-th active one);
                                   a button's object name clicks that button
-  point Script [index]            move the pointer onto that object
+  point Script [index]            move the pointer onto that object (its pointer-enter handlers are called)
   mouse X Y                       move the pointer to screen pixels
+  choose Name Entry               pick the Entry-th option (from 0) of the dropdown of that object name
   press Key | hold Key | release Key   a key or mouse button (Mouse0) for one frame, held, or let go
   gui Label                       click an on-screen debug (OnGUI) button
   wait Seconds                    let game time pass
@@ -96,6 +97,10 @@ namespace Player
                     Engine.SetPointer(new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0));
                     Engine.RunFrame();
                     break;
+                case "choose":
+                    ((Dropdown)Find(args[0])).value = int.Parse(args[1]);
+                    Engine.RunFrame();
+                    break;
                 case "press":
                     Engine.SetKey(Key(args[0]), true);
                     Engine.RunFrame();
@@ -134,7 +139,7 @@ namespace Player
         public static Component Find(string typeName, int index = 0)
         {
             return Engine.ActiveObjects.SelectMany(o => o.GetComponents<Component>())
-                .Where(c => c.GetType().Name == typeName || c is Button && c.name == typeName)
+                .Where(c => c.GetType().Name == typeName || c is Selectable && c.name == typeName)
                 .ElementAtOrDefault(index) ?? throw new ArgumentException($"no active {typeName} #{index}");
         }
 

@@ -65,9 +65,8 @@ namespace Player
 
             go.GetComponent<CreateCircle>().Radius = 3;
 
-            // "castle_start" needs castle_end to name a building prefab per rotation (TileObject), which Tiles lacks.
             var castle = go.GetComponent<CreatePrefab>();
-            castle.Code = "vault";
+            castle.Code = "castle_start";
             castle.VoidCircleRadius = 1;
             Scenes.Link();
         }

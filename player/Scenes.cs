@@ -61,11 +61,17 @@ namespace Player
             BuildLevelSelect(controller.Select.GetComponent<LevelSelector>());
 
             controller.FractionMenu = Screen("FractionMenu", state, typeof(FractionMenu));
-            controller.FractionMenu.GetComponent<FractionMenu>().FractionButtons = Enumerable.Range(0, 3)
+            var fractions = controller.FractionMenu.GetComponent<FractionMenu>();
+            fractions.FractionButtons = Enumerable.Range(0, 3)
                 .Select(i => Obj("Fraction" + i + "Button", Obj("Fraction" + i, controller.FractionMenu.transform).transform, typeof(Button)).GetComponent<Button>())
                 .ToArray();
+            foreach (var button in fractions.FractionButtons)
+                button.onClick.AddListener(() => fractions.OnClickFractionBtn(button.gameObject));
 
             controller.Settings = Screen("Settings", state, typeof(OptionsController), typeof(SettingsController));
+            var options = controller.Settings.GetComponent<OptionsController>();
+            options.LanguageSelector = Obj("LanguageSelector", options.transform, typeof(Dropdown)).GetComponent<Dropdown>();
+            options.LanguageSelector.onValueChanged.AddListener(options.LanguagePreSaveUpdate);
             controller.Main = Screen("Main", state);
             BattleScene.Build(controller.Main.transform);
             BattleExtras.Build(controller.Main.transform);
@@ -93,6 +99,12 @@ namespace Player
                 }).ToArray();
                 return new MissionMapStage(slots) { Corruption = Obj($"Corruption{stage.Key}", selector.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>() };
             }).ToArray();
+            // The camera pans over the stages, a unit beyond the first and the last.
+            var pan = camera.GetComponent<CameraSelectMenu>();
+            pan.Speed = 5;
+            pan.ScrollSpeed = 10;
+            pan.MinVerticalPosition = -1;
+            pan.MaxVerticalPosition = (stages.Count - 1) * 3 + 1;
         }
 
         static void BuildLobby()

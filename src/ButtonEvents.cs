@@ -23,7 +23,7 @@ public class ButtonEvents : MonoBehaviour
 
     public void Settings_Click()
     {
-        SceneStateController.ChangeScene(Core.Enums.SceneState.Settings);
+        SceneStateController.ShowHideSettings();
     }
 
     public void FractionMenu_Click()

@@ -11,13 +11,15 @@ using UnityEngine;
 namespace Tests
 {
     /// <summary>
-    /// Reaches a started mission (m1 on map1 unless told) quickly: a fresh player and campaign, scene 0 starting on the battle screen.
+    /// Reaches a started mission (m1 on its map unless told) quickly: a fresh player and campaign, scene 0 starting on the battle screen.
     /// </summary>
     public static class BattleGame
     {
-        public static GamePlayer Start(bool tutorial = false, string mission = "m1")
+        public static GamePlayer Start(bool tutorial = false, string mission = "m1", string map = null)
         {
             TestGame.LoadData();
+            if (map != null)
+                Utils.GameDataManager.Missions[mission].Maps = new[] { map };
             PlayerService.ClearPlayer();
             if (!tutorial)
                 PlayerService.HideTutorial();

@@ -216,6 +216,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSettingsMenuButtonLeavesTheBattleForTheMenu()
+        {
+            var player = Start();
+            player.Run("press Escape");
+            player.Run("click OptionsController.Menu_onClick");
+            player.Run("wait 2");
+            Assert.Equal(SceneState.Menu, SceneStateController.Instance.CurrentScene);
+            Assert.Empty(UnityEngine.Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AHandlerThatThrowsIsReportedAndThePlayerGoesOn()
+        {
+            var player = Start();
+            player.Run($"click TilePrefab.OnClick_Confirm {Tile(2, 0)}");
+            Assert.IsType<System.InvalidOperationException>(Assert.Single(UnityEngine.Engine.Exceptions));
+            var time = MainController.TimeFromStartSec;
+            player.Run("wait 1");
+            Assert.True(MainController.TimeFromStartSec > time);
+        }
+
+        [Fact]
         public void HoveringACardOrTheCoinShowsItsTooltip()
         {
             var player = Start();

@@ -10,9 +10,29 @@ using Xunit;
 
 namespace Tests
 {
-    public class GeneratorTests
+    /// <summary>The generator saves its maps into a temporary copy of the game's data.</summary>
+    public class GeneratorTests : IDisposable
     {
         readonly GamePlayer _player = new GamePlayer(TextWriter.Null);
+        readonly string _data = Application.streamingAssetsPath;
+
+        public GeneratorTests()
+        {
+            var copy = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid());
+            foreach (var file in Directory.GetFiles(_data, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(copy, Path.GetRelativePath(_data, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            Application.streamingAssetsPath = copy;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Application.streamingAssetsPath, true);
+            Application.streamingAssetsPath = _data;
+        }
 
         MapGenerator Generator => (MapGenerator)GamePlayer.Find("MapGenerator");
 
@@ -43,29 +63,23 @@ namespace Tests
         }
 
         [Fact]
-        public void ASavedMapLoadsBackWithTheSameTiles()
+        public void ASavedMapLoadsBackWithTheSameTilesAndAMissionStartsOnIt()
         {
-            var name = "generator-test-" + Guid.NewGuid().ToString("N");
-            var file = Path.Combine(Application.streamingAssetsPath, "Maps", name + ".yaml");
-            try
-            {
-                _player.Start("Generator");
-                Generator.SaveNameMap = Generator.LoadNameMap = name;
-                Run("press Space", "click MapGenerator.SaveMap");
-                var generated = Tiles(Generator.TileMap);
+            _player.Start("Generator");
+            Run("press Space", "click MapGenerator.SaveMap");
+            var generated = Tiles(Generator.TileMap);
 
-                var map = YamlLoader.LoadFromDirectory<MapModel>(name, GameDataManager.Maps, "Maps");
-                Assert.Equal(Generator.MapSize.x / 2, map.XLength);
-                Assert.Equal(generated, map.StartTiles.Select(x => $"{x.Point} {x.TileCode} {x.CardRotation}").OrderBy(x => x));
+            var map = YamlLoader.LoadFromDirectory<MapModel>(Generator.SaveNameMap, GameDataManager.Maps, "Maps");
+            Assert.Equal(Generator.MapSize.x / 2, map.XLength);
+            Assert.Equal(generated, map.StartTiles.Select(x => $"{x.Point} {x.TileCode} {x.CardRotation}").OrderBy(x => x));
 
-                Run("click MapGenerator.LoadMap");
-                Assert.Equal(generated, Tiles(Generator.TileMap));
-            }
-            finally
-            {
-                File.Delete(file);
-                GameDataManager.Maps.Remove(name);
-            }
+            Run("click MapGenerator.LoadMap");
+            Assert.Equal(generated, Tiles(Generator.TileMap));
+
+            BattleGame.Start(map: map.Code);
+            Assert.Equal(map.Code, BattleGame.Main.CurrentMap.Code);
+            Assert.Single(BattleGame.Main.Stage.Castles);
+            Assert.NotEmpty(BattleGame.Main.Stage.Towers);
         }
     }
 }

@@ -61,7 +61,10 @@ namespace Tests
         public void TheFactionMenuBeginsTheCampaign()
         {
             StartAt(SceneState.Menu);
-            Run("click ButtonEvents.FractionMenu_Click", "wait 1.5", "click FractionMenu.OnClickBeginCamping", "wait 1.5");
+            Run("click ButtonEvents.FractionMenu_Click", "wait 1.5", "click Fraction1Button");
+            var buttons = ((FractionMenu)GamePlayer.Find("FractionMenu")).FractionButtons;
+            Assert.Equal(new float[] { 128, 192, 128 }, buttons.Select(b => b.transform.parent.localPosition.x));
+            Run("click FractionMenu.OnClickBeginCamping", "wait 1.5");
             Assert.Equal(SceneState.SelectLevel, Screen);
             Assert.True(PlayerService.IsCampaignStarted);
         }
@@ -77,6 +80,52 @@ namespace Tests
             Assert.Equal(SceneState.Menu, Screen);
             Assert.Equal("ru", PlayerDataManager.Player.SelectedLanguageCode);
             Assert.NotEqual(LocalizationDataManager.Translate("Settings"), label);
+        }
+
+        [Fact]
+        public void SettingsOpenOverTheMenuAndCloseBackToIt()
+        {
+            StartAt(SceneState.Menu);
+            Run("click ButtonEvents.Settings_Click", "wait 1.5");
+            Assert.True(SceneStateController.Instance.Settings.activeSelf);
+            Run("click OptionsController.Close_onClick", "wait 1.5");
+            Assert.False(SceneStateController.Instance.Settings.activeSelf);
+            Assert.True(SceneStateController.Instance.Menu.activeSelf);
+        }
+
+        [Fact]
+        public void TheLanguageDropdownAndRestartReloadSceneZeroInThatLanguage()
+        {
+            StartAt(SceneState.Menu);
+            Run("click ButtonEvents.Settings_Click", "wait 1.5", "choose LanguageSelector 2");
+            Assert.Equal(LocalizationDataManager.Translate("Restart_Save"), ((OptionsController)GamePlayer.Find("OptionsController")).SaveButtonText.text);
+            Run("click OptionsController.Restart_onClick", "wait 1.5");
+            var label = GamePlayer.Find("TextLocalizationComponent").GetComponent<Text>().text;
+            LocalizationDataManager.LoadLanguage("en");
+
+            Assert.Equal("de", Core.DataAccess.LocalStorage.LoadPlayer().SelectedLanguageCode);
+            Assert.NotEqual(LocalizationDataManager.Translate("Settings"), label);
+        }
+
+        [Fact]
+        public void TheLevelSelectCameraPansUpToItsBound()
+        {
+            StartAt(SceneState.Menu);
+            Run("click ButtonEvents.NewGame_Click", "wait 1.5", "hold W", "wait 3", "release W");
+            var camera = (CameraSelectMenu)GamePlayer.Find("CameraSelectMenu");
+            Assert.InRange(camera.transform.position.y, camera.MaxVerticalPosition - 0.2f, camera.MaxVerticalPosition);
+        }
+
+        [Fact]
+        public void ASavedCampaignIsLoadedAtTheNextStart()
+        {
+            StartAt(SceneState.Menu);
+            Run("click ButtonEvents.NewGame_Click", "wait 1.5");
+            typeof(PlayerDataManager).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(SceneStateController).GetField("_startScene", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, SceneState.Menu);
+            _player.Start(null);
+            Run("wait 0.1");
+            Assert.Equal(LocalizationDataManager.Translate("Continue"), GamePlayer.Find("StartButtonText").GetComponent<Text>().text);
         }
 
         [Fact]
@@ -117,6 +166,17 @@ namespace Tests
             _player.Start("Lobby");
             Run("click LobbyController.OnCLick_Start", "wait 3", "click LobbyController.OnCLick_SelectMission1", "wait 3");
             Assert.True(PlayerService.IsCampaignStarted);
+            Assert.Equal(0, Engine.ActiveSceneIndex);
+        }
+
+        [Fact]
+        public void TheLobbyContinuesAStartedCampaign()
+        {
+            TestGame.LoadData();
+            PlayerService.ClearPlayer();
+            PlayerService.StartCampaign();
+            _player.Start("Lobby");
+            Run("click LobbyController.OnCLick_Continue", "wait 10");
             Assert.Equal(0, Engine.ActiveSceneIndex);
         }
     }

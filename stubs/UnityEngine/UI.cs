@@ -57,6 +57,21 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
-        public int value;
+        int _value;
+
+        /// <summary>Called when the value changes.</summary>
+        public UnityEvent onValueChanged = new UnityEvent();
+
+        public int value
+        {
+            get => _value;
+            set
+            {
+                if (_value == value)
+                    return;
+                _value = value;
+                onValueChanged.Invoke();
+            }
+        }
     }
 }
