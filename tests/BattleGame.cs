@@ -18,12 +18,13 @@ namespace Tests
         public static GamePlayer Start(bool tutorial = false, string mission = "m1", string map = null)
         {
             TestGame.LoadData();
-            if (map != null)
-                Utils.GameDataManager.Missions[mission].Maps = new[] { map };
             PlayerService.ClearPlayer();
             if (!tutorial)
                 PlayerService.HideTutorial();
+            var maps = Utils.GameDataManager.Missions[mission].Maps;
+            Utils.GameDataManager.Missions[mission].Maps = map == null ? maps : new[] { map };
             PlayerService.StartCampaign();
+            Utils.GameDataManager.Missions[mission].Maps = maps;
             PlayerService.StartMission(mission);
             SceneStateController.StartFromMainOnReload();
             var player = new GamePlayer(TextWriter.Null);

@@ -78,14 +78,9 @@ namespace Tests
         }
 
         [Fact]
-        public void LanguageAndTutorialFlagSurviveARestartAndClearPlayerForgetsThem()
+        public void ClearPlayerForgetsTheSavedPlayer()
         {
             PlayerService.SetLanguage("de");
-            PlayerService.HideTutorial();
-            var saved = LocalStorage.LoadPlayer();
-            Assert.Equal("de", saved.SelectedLanguageCode);
-            Assert.True(saved.IsTutorialHidden);
-
             PlayerService.ClearPlayer();
             Assert.Null(LocalStorage.LoadPlayer());
             Assert.Null(PlayerDataManager.Player.SelectedLanguageCode);

@@ -55,12 +55,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    /// <summary>Only imported by the game; kept so the namespace exists.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
+    /// <summary>Only imported by the game: this internal marker makes the namespace exist for the game's assembly.</summary>
+    static class Namespace
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
     }
 }

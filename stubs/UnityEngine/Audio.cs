@@ -1,5 +1,4 @@
-// Stand-in for the engine's sound: clips, sources and the mixer keep their state and make no sound.
-using System.Collections.Generic;
+// Stand-in for the engine's sound: clips and sources keep their state and make no sound; the mixer takes its settings.
 
 namespace UnityEngine
 {
@@ -26,14 +25,6 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> _values = new Dictionary<string, float>();
-
-        public bool SetFloat(string name, float value)
-        {
-            _values[name] = value;
-            return true;
-        }
-
-        public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
+        public bool SetFloat(string name, float value) => true;
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's coroutine types: Coroutine and the yield instructions the game waits on.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -32,8 +31,6 @@ namespace UnityEngine
             _waitFrame = Time.frameCount;
             if (instruction is WaitForSeconds seconds)
                 _resumeAt = Time.time + seconds.Seconds;
-            else if (instruction is WaitForSecondsRealtime realtime)
-                _resumeAt = Time.unscaledTime + realtime.Seconds;
         }
 
         /// <summary>Whether the awaited instruction is over, in the fixed step or in the frame's update.</summary>
@@ -47,10 +44,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time >= _resumeAt - 1e-4f;
-                case WaitForSecondsRealtime _:
-                    return Time.unscaledTime >= _resumeAt - 1e-4f;
-                case CustomYieldInstruction custom:
-                    return !custom.keepWaiting;
                 case Coroutine nested:
                     return nested.Done;
                 default:
@@ -69,46 +62,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float Seconds;
-
-        public WaitForSecondsRealtime(float seconds)
-        {
-            Seconds = seconds;
-        }
-    }
-
     public sealed class WaitForFixedUpdate : YieldInstruction
     {
-    }
-
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
     }
 }

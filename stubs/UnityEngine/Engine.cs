@@ -8,8 +8,8 @@
 //                                                         SceneManager.LoadScene waits for the end of the frame.
 //   RunFrame()                                            one frame of FrameSeconds (0.02 s) game time.
 //   RunSeconds(float seconds)                             frames until that much game time has passed.
-//   SetKey(KeyCode, bool held), SetMouseButton(int, bool held), SetPointer(Vector3 screenPosition),
-//   SetAxis(string name, float value)                     input as seen by the next frames (Down/Up are worked out).
+//   SetKey(KeyCode, bool held), SetPointer(Vector3 screenPosition)
+//                                                         input as seen by the next frames (Down/Up are worked out).
 //   ClickGui(string text)                                 the OnGUI button whose text contains this is pressed once.
 //   GuiLabels                                             the OnGUI labels drawn in the last frame.
 //   QuitRequested                                         true once Application.Quit was called.
@@ -60,9 +60,7 @@ namespace UnityEngine
         public static void RegisterPrefab(string path, Func<GameObject> build) => _prefabs[path] = build;
 
         public static void SetKey(KeyCode key, bool held) => Input.Set(key, held);
-        public static void SetMouseButton(int button, bool held) => Input.Set(KeyCode.Mouse0 + button, held);
         public static void SetPointer(Vector3 screenPosition) => Input.mousePosition = screenPosition;
-        public static void SetAxis(string name, float value) => Input.Axes[name] = value;
         public static void ClickGui(string text) => GUILayout.Clicked = text;
         public static IEnumerable<string> GuiLabels => GUILayout.Drawn;
 

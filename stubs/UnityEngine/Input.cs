@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: keys, mouse buttons, pointer and axes as the player sets them (no touches).
+// Stand-in for UnityEngine.Input: keys, mouse buttons and pointer as the player sets them (axes at rest, no touches).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,7 +27,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
         static HashSet<KeyCode> _now = new HashSet<KeyCode>();
         static HashSet<KeyCode> _before = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount => 0;
@@ -38,7 +37,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxis(string axisName) => 0f;
         public static Touch GetTouch(int index) => throw new System.ArgumentException("No touch " + index);
 
         internal static void Set(KeyCode key, bool held)
@@ -60,7 +59,6 @@ namespace UnityEngine
             _held.Clear();
             _now.Clear();
             _before.Clear();
-            Axes.Clear();
             mousePosition = Vector3.zero;
         }
     }

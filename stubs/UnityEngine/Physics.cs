@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         internal virtual Vector3 LocalSize => Vector3.one;
         internal virtual Vector3 LocalCenter => Vector3.zero;

@@ -1,16 +1,8 @@
-// Stand-in for the post-processing package: the game only imports its namespaces; a volume keeps its weight.
+// Stand-in for the post-processing package and the rendering namespace: the game only imports them, so each holds
+// only an internal marker that makes the namespace exist for the game's assembly.
 namespace UnityEngine.Rendering.PostProcessing
 {
-    public class PostProcessVolume : Behaviour
-    {
-        public float weight = 1f;
-    }
-}
-
-namespace UnityEngine.Rendering
-{
-    /// <summary>Only imported by the game; kept so the namespace exists.</summary>
-    public class SortingGroup : Behaviour
+    static class Namespace
     {
     }
 }

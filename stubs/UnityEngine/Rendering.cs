@@ -141,25 +141,25 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps its parameters, speed and last played state; no clip runs. Animation events: only the end events a prefab
+    /// Keeps its speed; parameters and states are taken and no clip runs. Animation events: only the end events a prefab
     /// declares in EndEvents fire (a trigger's clip ends after Seconds of game time and calls Method on the scripts of
     /// the animator's object, if it is still active), e.g. a unit's "Die" clip ending in OnDeathAnimationEnds.
     /// </summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-
-        string _state;
-
         public float speed = 1f;
         public Dictionary<string, (string Method, float Seconds)> EndEvents = new Dictionary<string, (string Method, float Seconds)>();
 
-        public void SetBool(string name, bool value) => _parameters[name] = value;
-        public void SetFloat(string name, float value) => _parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+        }
+
+        public void SetFloat(string name, float value)
+        {
+        }
 
         public void SetTrigger(string name)
         {
-            _parameters[name] = true;
             if (EndEvents.TryGetValue(name, out var end))
                 Engine.After(end.Seconds, gameObject.GetComponent<MonoBehaviour>(), () =>
                 {
@@ -167,8 +167,10 @@ namespace UnityEngine
                         gameObject.SendMessage(end.Method, null, SendMessageOptions.DontRequireReceiver);
                 });
         }
-        public bool GetBool(string name) => _parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void Play(string stateName) => _state = stateName;
+
+        public void Play(string stateName)
+        {
+        }
 
         public void StopPlayback()
         {

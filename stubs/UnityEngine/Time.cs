@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime => (float)_unscaledTime;
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = Engine.FrameSeconds;
         public static int frameCount { get; private set; }
