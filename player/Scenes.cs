@@ -22,6 +22,9 @@ namespace Player
     {
         static readonly List<GameObject> Built = new List<GameObject>();
 
+        /// <summary>How far apart the level select's stages stand on the y axis.</summary>
+        const float StageSpacing = 3;
+
         public static void Register()
         {
             Engine.RegisterScene(0, "Main", BuildMain);
@@ -94,7 +97,7 @@ namespace Player
                 var slots = Enumerable.Range(0, stage.SelectMany(s => s.Places).Max() + 1).Select(place =>
                 {
                     var slot = Obj($"Mission{stage.Key}_{place}", selector.transform, typeof(MissionCase), typeof(BoxCollider));
-                    slot.transform.position = new Vector3(place * 2, stage.Key * 3, 0);
+                    slot.transform.position = new Vector3(place * 2, stage.Key * StageSpacing, 0);
                     return slot.GetComponent<MissionCase>();
                 }).ToArray();
                 return new MissionMapStage(slots) { Corruption = Obj($"Corruption{stage.Key}", selector.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>() };
@@ -104,7 +107,7 @@ namespace Player
             pan.Speed = 5;
             pan.ScrollSpeed = 10;
             pan.MinVerticalPosition = -1;
-            pan.MaxVerticalPosition = (stages.Count - 1) * 3 + 1;
+            pan.MaxVerticalPosition = (stages.Count - 1) * StageSpacing + 1;
         }
 
         static void BuildLobby()
