@@ -231,10 +231,11 @@ namespace Player
         }
 
         /// <summary>A building's 2D prefab: its picture is the clickable, highlighted part on the buildings' layer.</summary>
-        static GameObject Building<T>(string name, Action<T> link) where T : Component
+        static GameObject Building<T>(string name, Action<T> link) where T : BaseBuildingPrefab
         {
             var building = Prefab(name, typeof(T));
             link(building.GetComponent<T>());
+            building.GetComponent<T>().DamageView = Child("DamageStatePrefab", building, "Default", typeof(DamageView)).GetComponent<DamageView>();
             return building;
         }
 

@@ -42,6 +42,24 @@ namespace Tests
         {
             var player = Start();
             var card = Card(player, "field");
+            var held = (HandCardPrefab)GamePlayer.Find("HandCardPrefab", card);
+            player.Run($"click HandCardPrefab.Event_OnMouseOver {card}");
+            player.Run($"click HandCardPrefab.Event_BeginDrag {card}");
+            player.Run($"point TilePrefab {Tile(2, 0)}");
+            player.Run("wait 0.1");
+            player.Run("mouse 10 10");
+            player.Run("wait 0.1");
+            player.Run($"click HandCardPrefab.Event_EndDrag {card}");
+            Assert.True(held.ButtonImage.raycastTarget);
+
+            Drag(player, Card(player, "village"), 2, 0);
+            player.Run($"click TilePrefab.OnClick_Rotate {Tile(2, 0)}");
+            player.Run("wait 0.1");
+            Assert.Single(Main.TileController.Items[new Point(2, 0)].GetComponentInChildren<BuildingDraftPrefab>().GetComponents<PolygonCollider2D>());
+            player.Run($"click TilePrefab.OnClick_Confirm {Tile(2, 0)}");
+            player.Run("wait 1");
+
+            card = Card(player, "field");
             var hand = ShownCards;
             player.Run($"click HandCardPrefab.Event_OnMouseOver {card}");
             Assert.Equal(TilePrefab.Mode.Suitable, Main.TileController.Items[new Point(1, -2)].CurrentMode);
@@ -98,6 +116,8 @@ namespace Tests
             Assert.Equal(Main.Stage.HandCards.Count, ShownCards);
             player.Run("click GoldToCardsComponent.OnClick_ConverGoldToCards");
             Assert.True(Main.GoldController.CurrentOverload > 0);
+            Main.GoldController.AddGold(Utils.GameDataManager.Settings.MaxGold * 2);
+            Assert.Equal(Main.GoldController.CurrentGold.ToString(), Main.GoldController.GoldLabel.text);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
 
@@ -127,14 +147,23 @@ namespace Tests
             var player = Start();
             player.Run("click DeckButton");
             player.Run("click CloseCardsButton");
+            var vault = Main.BuildingController.Buildings.Values.Single(b => b.Building.Model.Type == BuildingType.Vault);
+            var vaultObject = vault.gameObject;
             Place(player, "field", 1, -2);
             var window = Main.WindowController.CardSelectWindow;
+            Assert.True(vaultObject == null);
+            Assert.DoesNotContain(vault, Main.BuildingController.Buildings.Values);
             Assert.True(window.gameObject.activeSelf);
             var hand = Main.Stage.HandCards.ToList();
             player.Run($"click CardButton {Index("CardButton", c => c.GetComponentInParent<SceneMain.Windows.CardSelectWindow>() != null)}");
             player.Run("wait 3");
             Assert.False(window.gameObject.activeSelf);
             var taken = Main.Stage.HandCards.Except(hand).Single();
+            var deck = Main.Stage.DeckCards.Count;
+            Main.AnimatedAddCard("field", Vector3.zero, false);
+            player.Run("wait 3");
+            Assert.Equal(hand.Count + 1, Main.Stage.HandCards.Count);
+            Assert.Equal(deck + 1, Main.Stage.DeckCards.Count);
 
             player.Run("press E");
             player.Run("click DiscardButton");
@@ -180,9 +209,17 @@ namespace Tests
         public void InfoWindowsOpenAndRepairCostsGold()
         {
             var player = Start();
+            var part = Main.CastleController.CastleParts2D.Values.First();
+            var wall = part.Wall.AimComponent;
+            wall.AddDamage(wall.CurrentHealth / 2);
+            player.Run("press Space");
+            player.Run("wait 0.1");
+            Assert.True(part.DamageView.HealthBar.activeSelf);
+            player.Run("wait 3");
+            Assert.False(part.DamageView.HealthBar.activeSelf);
+            player.Run("press Space");
             player.Run("click OnMouseDownClick 0");
             Assert.True(Main.WindowController.CastlePartUpgradeWindow.gameObject.activeSelf);
-            var wall = Main.CastleController.CastleParts2D.Values.First().Wall.AimComponent;
             wall.AddDamage(wall.CurrentHealth + 1);
             player.Run("wait 0.1");
             var gold = Main.GoldController.CurrentGold;
@@ -210,8 +247,11 @@ namespace Tests
             player.Run("press Escape");
             Assert.True(SceneStateController.Instance.Settings.activeSelf);
             Assert.Equal(Utils.GameDataManager.Settings.GameSpeedStop, Main.GameSpeed);
+            player.Run("press Alpha2");
+            Assert.Equal(Utils.GameDataManager.Settings.GameSpeedStop, Main.GameSpeed);
             player.Run("press Escape");
-            Assert.Equal(Utils.GameDataManager.Settings.GameSpeedX1, Main.GameSpeed);
+            Assert.Equal(Utils.GameDataManager.Settings.GameSpeedX2, Main.GameSpeed);
+            player.Run("press Alpha1");
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
 
@@ -280,12 +320,15 @@ namespace Tests
         {
             var player = Start();
             var weather = (WeatherController)GamePlayer.Find("WeatherController");
+            var rain = weather.Weathers.Single(w => w.WeatherType == WeatherType.Rain);
             player.Run("press R");
             Assert.Equal(WeatherType.Rain, weather.CurrentWeather);
+            Assert.Contains(Main.AudioSFX_Controller.WeatherEffect.clip, new[] { rain.VeryWeakIntensityClip, rain.WeakIntensityClip, rain.NormalIntensityClip, rain.StrongIntensityClip });
             player.Run("press T");
             Assert.Equal(WeatherType.Snow, weather.CurrentWeather);
             player.Run("press Y");
             Assert.Equal(WeatherType.Clear, weather.CurrentWeather);
+            Assert.False(Main.AudioSFX_Controller.WeatherEffect.isPlaying);
             Assert.Empty(UnityEngine.Engine.Exceptions);
         }
     }

@@ -58,14 +58,21 @@ namespace Tests
             Assert.Contains(Main.OrxController.Items, x => x.CurrentUnitState == BaseUnitPrefab.UnitState.DealingDamage);
             Assert.Contains(Main.BuildingController.Buildings3D, x => !x.gameObject.activeSelf);
             var mage = (OrxMage)Main.OrxController.Items.First(x => x is OrxMage);
-            Assert.True(mage.LockTile);
-            Assert.NotEmpty(Main.AstarOrxController.LockedTiles);
             Assert.True(Main.Stage.MissionCards.Values.Count(x => x.CardModel.Code == "curse_rot") > curses);
 
             Assert.Equal(BuildingState.Destroyed, market.Building.CurrentState);
+            var health = market.Wall.AimComponent.CurrentHealth;
+            player.Run("wait 5");
+            Assert.Equal(health, market.Wall.AimComponent.CurrentHealth);
             player.Run($"click OnMouseDownClick {Index("OnMouseDownClick", c => c.GetComponentInParent<BuildingPrefab>() == market)}");
             player.Run("click BuildingInfoWindow.OnClick_Restore");
             Assert.Equal(BuildingState.Alive, market.Building.CurrentState);
+
+            // Dead or pooled, the mage gives its claimed tile back, and it can be enabled again.
+            mage.gameObject.SetActive(false);
+            Assert.Empty(Main.AstarOrxController.LockedTiles);
+            mage.gameObject.SetActive(true);
+            player.Run("wait 1");
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -76,6 +83,15 @@ namespace Tests
             var tower = Main.Stage.Towers.Values.First();
             player.Run("click SpeedX3");
             player.Run("click MainController.SpawnCurrentWave");
+            var orc = Main.OrxController.Items.First();
+            var oneShot = new GameObject("OneShot").AddComponent<SceneMain.Components.DamageSourceComponent>();
+            oneShot.Cooldown = 0;
+            oneShot.LayerToHit = LayerMask.GetMask("3D Orx");
+            oneShot.transform.position = orc.transform.position;
+            var orcHealth = orc.AimComponent.CurrentHealth;
+            oneShot.OnTriggerEnter(orc.GetComponent<Collider>());
+            oneShot.OnTriggerEnter(orc.GetComponent<Collider>());
+            Assert.Equal(orcHealth - 1, orc.AimComponent.CurrentHealth);
             BulletPrefab arrow = null;
             for (var i = 0; i < 100 && arrow == null; i++)
             {
@@ -163,6 +179,8 @@ namespace Tests
             player.Run("wait 1");
             Assert.False(Main.WindowController.LoseWindow.activeSelf);
             Assert.True(MainController.TimeFromStartSec < 2);
+            player.Run("press Alpha2");
+            Assert.Equal(Utils.GameDataManager.Settings.GameSpeedX2, Main.GameSpeed);
             player.Run("press F2");
             Assert.True(Main.WindowController.LoseWindow.activeSelf);
             player.Run("press F3");

@@ -86,9 +86,7 @@ namespace SceneMain
             {
                 return new GameObject("OrxTarget").transform;
             }
-            // Find returns null for a missing part and .Code is then read on it, so a missing wall
-            // throws before the check below.
-            var castlePart = castle.Castle.CastleParts.ToList().Find(x => x.Location == location).Code;
+            var castlePart = castle.Castle.CastleParts.ToList().Find(x => x.Location == location)?.Code;
             if (castlePart == null)
             {
                 throw new NullReferenceException($"У центрального замка не найдено стены в поинте {location}");

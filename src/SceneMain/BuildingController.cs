@@ -141,13 +141,13 @@ namespace SceneMain
                     var tempPrefab = _buildings3D[item.Building.Code];
                     _buildings3D.Remove(item.Building.Code);
                     tempPrefab.gameObject.SetActive(false);
-                    // Destroys the GameObject in _buildings3D but only the component on the 2D
-                    // item.
                     UnityEngine.Object.Destroy(tempPrefab);
                 }
 
+                Buildings.Remove(item.Building.Code);
+                Buildings3D.Remove(item.Wall);
                 item.gameObject.SetActive(false);
-                UnityEngine.Object.Destroy(item);
+                UnityEngine.Object.Destroy(item.gameObject);
             }
         }
 

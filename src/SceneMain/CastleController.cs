@@ -126,7 +126,7 @@ namespace SceneMain
 
         public void DestroyRepairButtonPrefab(SelectButtonPrefab repairButtonPrefab)
         {
-            Destroy(repairButtonPrefab);
+            Destroy(repairButtonPrefab.gameObject);
         }
     }
 }

@@ -73,13 +73,13 @@ namespace SceneMain
 
         public void AddGold(int gold)
         {
-            // If the gold fills the cap and clears all overload, skip the per-coin loop; this path
-            // also skips the coin effect and label update.
+            // If the gold fills the cap and clears all overload, skip the per-coin loop; the coin
+            // effect and label update still run.
             if (CurrentMaxGold - CurrentGold + CurrentOverload <= gold)
             {
                 CurrentOverload = 0;
                 CurrentGold = CurrentMaxGold;
-                return;
+                gold = 0;
             }
 
             // One coin at a time: each coin raises gold up to MaxGold minus overload, then lowers

@@ -59,7 +59,7 @@ namespace SceneMain
                 _occupiedPoints.Remove(itemId);
 
                 item.gameObject.SetActive(false);
-                Destroy(item);
+                Destroy(item.gameObject);
             }
         }
 

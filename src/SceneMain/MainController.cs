@@ -138,6 +138,8 @@ namespace SceneMain
 
             GameSpeed = 1;
             _userSpeedValue = GameSpeed;
+            // A global pause left by the last mission's end or menu does not carry into this one.
+            TimeController.IsGlobalPause = false;
             TimeFromStartSec = 0;
             if (PlayerDataManager.Player.CurrentCampaign == null)
             {
@@ -651,11 +653,14 @@ namespace SceneMain
             yield return new WaitForSeconds(stageTimeDelay + formDeckDelay);
 
             // The hand limit is checked after the first flight, against the hand as it is then. A
-            // card that does not fit is marked ForcedExhaust instead of being added.
-            if ((HandController.Items.Count + 1) <= GameDataManager.Settings.MaxHandCardCount)
+            // hand card that does not fit is marked ForcedExhaust instead of being added.
+            if (!toHand || (HandController.Items.Count + 1) <= GameDataManager.Settings.MaxHandCardCount)
             {
-                Stage.HandCards.Add(key);
-                HandController.Items.Add(key, prefab);
+                if (toHand)
+                {
+                    Stage.HandCards.Add(key);
+                    HandController.Items.Add(key, prefab);
+                }
                 prefab.CurveFly.modif_Scale(1);
                 var shift = HandHelper.GetCardShift(HandController.Items.Count + 1, HandController.Items.Count - 1);
 

@@ -63,7 +63,7 @@ namespace SceneMain
                 {
                     var routPartPrefab = RoadParts[routPart.Code];
                     routPartPrefab.gameObject.SetActive(false);
-                    Object.Destroy(routPartPrefab);
+                    Object.Destroy(routPartPrefab.gameObject);
                     RoadParts.Remove(routPart.Code);
                 }
             }

@@ -10,7 +10,7 @@ namespace SceneMain
     /// </summary>
     public static class TimeController
     {
-        public static bool IsGlobalPause { get; private set; }
+        public static bool IsGlobalPause { get; set; }
 
         public static bool IsPlayerPause => _playerTimeState == Core.Enums.PlayerTimeState.Pause;
 
@@ -85,6 +85,12 @@ namespace SceneMain
         private static void UpdateTimeState(PlayerTimeState gameSpeed)
         {
             _playerTimeState = gameSpeed;
+            // While a global pause holds, the player's pick is only kept, and applied when it ends.
+            if (IsGlobalPause)
+            {
+                MainController.Instance.UI_Manager.UpdateView(_playerTimeState);
+                return;
+            }
             switch (gameSpeed)
             {
                 case PlayerTimeState.SpeedX1:

@@ -44,10 +44,10 @@ namespace SceneMain
         }
         public void ChangeWeather(WeatherType weatherType)
         {
+            MainController.Instance.AudioSFX_Controller.WeatherEffect.Stop();
             foreach (var weather in Weathers)
             {
-                // Only the particles of the chosen type play; audio is triggered on every weather
-                // entry either way.
+                // Only the particles and the audio of the chosen type play.
                 if (weather.WeatherType == weatherType)
                 {
                     weather.PlayWeatherAudio();
@@ -55,7 +55,6 @@ namespace SceneMain
                 }
                 else
                 {
-                    weather.PlayWeatherAudio();
                     weather.ParticleSystem.Stop();
                 }
             }

@@ -41,7 +41,7 @@ namespace SceneMain.Components
 
         public void Update()
         {
-            if (_isAutoRegenAllowed && CurrentHealth < Health)
+            if (_isAutoRegenAllowed && IsAlive && CurrentHealth < Health)
             {
                 // Regeneration adds one point per tick. The tick countdown is scaled by game
                 // speed, so a 2 s cooldown at speed 2 gives one point per real second.

@@ -53,8 +53,9 @@ namespace SceneMain.Components
 
         public void OnTriggerEnter(Collider hitCollider)
         {
-            // This is true when the collider's layer bit is set in LayerToHit.
-            if (LayerToHit == (LayerToHit | 1 << hitCollider.gameObject.layer))
+            // This is true when the source is active and the collider's layer bit is set in
+            // LayerToHit.
+            if (_isActive && LayerToHit == (LayerToHit | 1 << hitCollider.gameObject.layer))
             {
                 AimComponent aim = hitCollider.GetComponent<AimComponent>();
                 if (aim != null)

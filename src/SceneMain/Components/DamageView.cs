@@ -38,8 +38,10 @@ namespace SceneMain.Components
             if (_currentLifetime > 0)
             {
                 // The bar timer runs on plain deltaTime and ignores game speed, while the
-                // particles follow it.
+                // particles follow it. The bar is hidden once the timer runs out.
                 _currentLifetime -= Time.deltaTime;
+                if (_currentLifetime <= 0)
+                    UpdateHealthBar();
             }
         }
 

@@ -44,7 +44,9 @@ namespace SceneMain.Prefabs
             Decoration.sprite = AssetBundleLoader.GetSprite(ImageHelper.GetBuildingDecorationSpriteName(Model, _cardRotation), true);
 
 
-            // A new collider is added on every view update, including each rotation.
+            // The collider is made anew on every view update, including each rotation.
+            foreach (var oldCollider in GetComponents<PolygonCollider2D>())
+                Destroy(oldCollider);
             this.gameObject.AddComponent<PolygonCollider2D>();
 
         }

@@ -13,12 +13,12 @@ namespace SceneMain.Prefabs
         public Image Image;
 
         /// <summary>
-        /// Perk lines show the perk's icon. The text-only overload hides the icon container, and
-        /// nothing here shows it again, so a reused instance keeps it hidden.
+        /// Perk lines show the perk's icon. The text-only overload hides the icon container.
         /// </summary>
         public void Init(PerkModel perk)
         {
             Description.text = LocalizationData.LocalizationDataManager.Translate(perk.DescriptionTranslation);
+            ImageContainer.SetActive(true);
             Image.sprite = AssetBundleLoader.GetSprite(perk.Image);
         }
 

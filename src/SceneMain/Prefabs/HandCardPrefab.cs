@@ -292,9 +292,15 @@ namespace SceneMain.Prefabs
                     }
                 }
             }
+            else
+            {
+                // Off every tile and building the card has no target.
+                _entityToConfirm = null;
+                _selectedHitId = null;
+                ChangeState(State.Drag);
+            }
 
-            // This also runs when the ray hits nothing. In that case the previous target is kept,
-            // and the clean-up happens only if that target is null.
+            // With no target, the selection shown for the last one is cleaned up.
             if (_entityToConfirm == null)
             {
                 // While a rune card has no target, the castle highlight stays on. Other cards

@@ -110,11 +110,11 @@ namespace SceneMain.Prefabs
                     // The collider is added only once the segment is built, so segments under
                     // construction cannot be clicked. The shape is taken from the sprite that is
                     // current when the collider is added.
+                    Image.sprite = AssetBundleLoader.GetSprite(ImageHelper.GetRoadSpriteName(_roadPart, _tile.CardRotation, false), false);
                     if (_polygonCollider2D == null)
                     {
                         _polygonCollider2D = gameObject.AddComponent<UnityEngine.PolygonCollider2D>();
                     }
-                    Image.sprite = AssetBundleLoader.GetSprite(ImageHelper.GetRoadSpriteName(_roadPart, _tile.CardRotation, false), false);
                     break;
                 case BuildingState.InConstruction:
                     Image.sprite = AssetBundleLoader.GetSprite(ImageHelper.GetRoadSpriteName(_roadPart, _tile.CardRotation, true), false);

@@ -25,7 +25,7 @@ namespace SceneMain.Prefabs.Units
                     if (LockTile)
                     {
                         AiSeeker.CancelCurrentPathRequest();
-                        Vector3.MoveTowards(transform.position, _lockedTile.Location.ConvertToMapPoint(), Model.Speed * MainController.Instance.GameSpeed * Time.deltaTime);
+                        transform.position = Vector3.MoveTowards(transform.position, _lockedTile.Location.ConvertToMapPoint(), Model.Speed * MainController.Instance.GameSpeed * Time.deltaTime);
                     }
 
                     break;
@@ -125,9 +125,13 @@ namespace SceneMain.Prefabs.Units
         /// </summary>
         public void OnDisable()
         {
-            if (_lockedTile != null)
+            if (_lockedTile != null && LockTile)
+            {
                 _lockedTile.isLocked = false;
+                MainController.Instance.AstarOrxController.LockedTiles.Remove(_lockedTile);
+            }
             _lockedTile = null;
+            LockTile = false;
         }
     }
 }

@@ -38,9 +38,8 @@ namespace SceneMain.Prefabs.Units
 
         public void SetSpeedModificator(float speedModificator)
         {
-            // Compounds on the current animator speed, so repeated changes drift from 1 rather
-            // than resetting.
-            Animator.speed = Animator.speed + (Animator.speed * speedModificator);
+            // Applied to the base speed of 1, as the movement speed applies it to the model speed.
+            Animator.speed = 1 + speedModificator;
         }
     }
 }
