@@ -31,11 +31,11 @@ public class CameraSelectMenu : MonoBehaviour
             _dragOrigin = null;
         }
 
-        if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow) || ( Input.GetAxis("Mouse ScrollWheel") > 0))
+        if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow))
         {
             CameraMoveUp(Speed);
         }
-        if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow) || (Input.GetAxis("Mouse ScrollWheel") < 0))
+        if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow))
         {
             CameraMoveDown(Speed);
         }

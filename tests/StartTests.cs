@@ -149,6 +149,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AMissionListedInTwoStagesIsPlacedOnce()
+        {
+            StartAt(SceneState.Menu);
+            GameDataManager.Campaigns["shared"] = new GameData.CampaignModel {
+                Code = "shared", StartDeckCode = "starter", MissionsTotalCount = 3,
+                Stages = new[] {
+                    new GameData.CampaignStageModel { Code = "s1", Places = "0,1", MissionsMinCount = 0, Missions = new[] { "m2" } },
+                    new GameData.CampaignStageModel { Code = "s2", Places = "0", MissionsMinCount = 1, Missions = new[] { "m1", "m2" } },
+                },
+            };
+            PlayerService.StartCampaign("shared");
+            Run("click ButtonEvents.NewGame_Click", "wait 1.5");
+            Assert.Equal(SceneState.SelectLevel, Screen);
+            Assert.Single(PlayerDataManager.Player.CurrentCampaign.Missions, x => x.MissionCode == "m2");
+        }
+
+        [Fact]
         public void ThePlayerDataPanelStartsAndResetsTheCampaign()
         {
             StartAt(SceneState.Menu);

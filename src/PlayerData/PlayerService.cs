@@ -98,7 +98,7 @@ namespace PlayerData
             // Example: 3 stages with a minimum of 2 each and a total of 8 leave 2 missions to be
             // drawn from the shuffled pool.
             if (campaignModel.MissionsTotalCount > addedMissionCodes.Count) {
-                var allMissionCodes = orderedValues.Where(x => !addedMissionCodes.Contains(x)).ToArray();
+                var allMissionCodes = orderedValues.Where(x => !addedMissionCodes.Contains(x)).Distinct().ToArray();
 
                 foreach (var missionCode in allMissionCodes) {
 
