@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Core;
 using GameData;
 using Generation;
 using Player;
@@ -80,6 +81,54 @@ namespace Tests
             Assert.Equal(map.Code, BattleGame.Main.CurrentMap.Code);
             Assert.Single(BattleGame.Main.Stage.Castles);
             Assert.NotEmpty(BattleGame.Main.Stage.Towers);
+        }
+
+        [Fact]
+        public void ABorderBetweenFourRootsStaysWhenOneOfThemIsCleared()
+        {
+            _player.Start("Generator");
+            var map = new TileMap(new Vector2Int(4, 4), "seed");
+            map.FillMap();
+            foreach (var point in new[] { new Point(-1, 0), new Point(1, 0), new Point(0, -1), new Point(0, 1) })
+                map.AddTile("forest_center", point);
+            map.AddBorder(new Point(-1, 0));
+            map.AddTile(new Point(-1, 0));
+            Assert.Equal("forest_center", map.Map[new Point(0, 0)]?.TileModel.Code);
+        }
+
+        [Fact]
+        public void ABorderCellWithoutAModelGetsANewBorder()
+        {
+            _player.Start("Generator");
+            var map = new TileMap(new Vector2Int(4, 4), "seed");
+            map.FillMap();
+            map.AddTile(new TileData { TileType = Core.Enums.GenerationTileType.Border }, new Point(1, 0));
+            map.AddTile("forest_center", new Point(0, 0));
+            map.AddBorder(new Point(0, 0));
+            Assert.Equal("forest_edge", map.Map[new Point(1, 0)]?.TileModel.Code);
+        }
+
+        [Fact]
+        public void AVerticalLineWithBorderPlacesThePresetTilesAndTheirBorders()
+        {
+            _player.Start("Generator");
+            var map = new TileMap(new Vector2Int(6, 6), "seed");
+            map.FillMap();
+            map.AddLineWithBorder("forest_oak", new Point(0, -2), new Point(0, 2));
+            Assert.Equal("forest_center", map.Map[new Point(0, 0)].TileModel.Code);
+            Assert.Equal("forest_edge", map.Map[new Point(1, 0)]?.TileModel.Code);
+        }
+
+        [Fact]
+        public void GeneratorDataLoadsFromAFileWithoutALeadingBlankLine()
+        {
+            var file = Path.Combine(Application.streamingAssetsPath, "GeneratorData", "generator.yaml");
+            File.WriteAllText(file, File.ReadAllText(file).TrimStart());
+            GeneratorDataManager.DataLoaded = false;
+            GeneratorDataManager.TileRule.Clear();
+            GeneratorDataManager.GeneratorPrefabs.Clear();
+            _player.Start("Generator");
+            Assert.Contains("forest_oak", GeneratorDataManager.TileRule.Keys);
         }
     }
 }

@@ -96,11 +96,10 @@ namespace Generation
                 // Origin is reset every frame, so each frame moves only by that frame's delta.
                 _dragOrigin = Input.mousePosition;
 
-                // The vertical world height; using it for x as well means horizontal drag is
-                // scaled by height, not width.
+                // The vertical world height; times the aspect it is the width, for x.
                 var Orthosize = Camera.orthographicSize * 2;
 
-                Vector2 move = new Vector2( - pos.x * Orthosize ,  - pos.y * Orthosize);
+                Vector2 move = new Vector2( - pos.x * Orthosize * Camera.aspect ,  - pos.y * Orthosize);
 
                 transform.Translate(move, Space.Self);
             }

@@ -43,7 +43,7 @@ namespace Generation
             
             // All YAML files are merged into one document: their own separators are stripped and a
             // single one is placed first.
-            var fileConcat = new StringBuilder("---");
+            var fileConcat = new StringBuilder().AppendLine("---");
 
             foreach (var fileInfo in levelFileNames)
             {

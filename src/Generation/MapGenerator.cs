@@ -180,8 +180,8 @@ namespace Generation
                 yaml.Load(input);
                 var rootNode = (YamlMappingNode) yaml.Documents[0].RootNode;
 
-                // The saved lengths are half the working size; LoadMap rebuilds the size as (1 +
-                // length) * 2. For example, MapSize 20 saves 10 and loads back as 22.
+                // The saved lengths are half the working size; LoadMap rebuilds the size as length
+                // * 2. For example, MapSize 20 saves 10 and loads back as 20.
                 var monoSize = MapSize / 2;
                 rootNode.Add("Season", "Summer");
                 rootNode.Add("XLength", monoSize.x.ToString());
@@ -240,8 +240,8 @@ namespace Generation
 
                 MapModel missionData = new DeserializerBuilder().Build().Deserialize<MapModel>(builder.ToString());
                 var MapData = new Vector2Int(missionData.XLength, missionData.YLength);
-                // Inverse of the halving in SaveMap, plus one cell on each axis.
-                var FullMapData = (Vector2Int.one + MapData) * 2;
+                // Inverse of the halving in SaveMap.
+                var FullMapData = MapData * 2;
 
                 // This constructor picks a random seed, so a loaded map does not restore the seed
                 // used to generate it.

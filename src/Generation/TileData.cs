@@ -93,8 +93,8 @@ namespace Generation
             Vector2Int dir = Vector2Int.zero;
             Vector2Int FirstTile = Vector2Int.zero;
             Vector2Int SecondTile = Vector2Int.zero;
-            // With 0 matches nothing is set. Three matches are treated like one, using only the
-            // first neighbour found.
+            // With 0 matches nothing is set. Three matches are treated like one, facing only the
+            // first neighbour found; every match is recorded as a root.
             switch (TilesAroud.Count)
             {
                 case 1:
@@ -103,7 +103,7 @@ namespace Generation
                     dir = FirstTile - RuleTileVectorInt;
                     SetTileModel(TileRule.GetRandomArrayItem(TileRule.OneSideLinkTile));
                     RootTile.Clear();
-                    RootTile.Add(MapSegment[TilesAroud[0]]);
+                    RootTile.AddRange(TilesAroud.Select(x => MapSegment[x]));
                     TileType = Enums.GenerationTileType.Border;
                     break;
                 case 2:
@@ -129,14 +129,14 @@ namespace Generation
                         dir = FirstTile - RuleTileVectorInt;
                         SetTileModel(TileRule.GetRandomArrayItem(TileRule.OneSideLinkTile));
                         RootTile.Clear();
-                        RootTile.Add(MapSegment[TilesAroud[0]]);
+                        RootTile.AddRange(TilesAroud.Select(x => MapSegment[x]));
                     }
 
                     TileType = Enums.GenerationTileType.Border;
                     break;
                 case 4:
                     RootTile.Clear();
-                    RootTile.Add(MapSegment[TilesAroud[0]]);
+                    RootTile.AddRange(TilesAroud.Select(x => MapSegment[x]));
                     // When surrounded on all four sides, a main tile is chosen from the rule's
                     // Code list, and the rotation is left as it was.
                     SetTileModel(TileRule.GetRandomArrayItem(TileRule.Code));

@@ -92,7 +92,7 @@ namespace Generation
                                 }
                                 else if (Map[_tileLocation].TileType == Enums.GenerationTileType.Border)
                                 {
-                                    DeleteTile(_tileLocation);
+                                    AddTile(_tileLocation);
                                 }
                             }
                         }
@@ -141,7 +141,10 @@ namespace Generation
             while (true)
             {
                 var point = new Point(x0, y0);
-                AddTile(code, point);
+                if (!border)
+                    AddTile(code, point);
+                else
+                    AddTileWithBorder(code, point);
                 if (x0 == x1 && y0 == y1)
                     break;
                 int e2 = 2 * err;
@@ -152,9 +155,7 @@ namespace Generation
                     x0 = x0 + sX;
                 }
 
-                // Checks again after the x step. In border mode only this final cell gets borders;
-                // the cells before it are placed as plain tiles with the preset name as their
-                // code.
+                // Checks again after the x step; the end cell is placed like the cells before it.
                 if (x0 == x1 && y0 == y1)
                 {
                     point = new Point(x0, y0);

@@ -52,6 +52,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The view's width over its height (the screen's).</summary>
+        public float aspect => (float) Screen.width / Screen.height;
+
         float HalfWidth => orthographicSize * Screen.width / Screen.height;
 
         public Vector3 WorldToScreenPoint(Vector3 position)
