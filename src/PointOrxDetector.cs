@@ -84,7 +84,7 @@ public class PointOrxDetector : MonoBehaviour
             }
         }
 
-        // Yielding the nested iterator repeats this check for as long as the object lives.
-        yield return DeleteDeathOrx();
+        // A fresh coroutine repeats this check for as long as the object lives, and this one ends.
+        StartCoroutine(DeleteDeathOrx());
     }
 }

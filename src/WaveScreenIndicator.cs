@@ -108,7 +108,7 @@ public class WaveScreenIndicator : MonoBehaviour
         // Counts down in game time, so it freezes on pause and runs faster at higher speeds.
         _currentTime -= Time.deltaTime * SceneMain.MainController.Instance.GameSpeed;
         var minutes = Mathf.Floor(_currentTime / 60);
-        var seconds = _currentTime % 60;
+        var seconds = Mathf.Floor(_currentTime % 60);
 
         // Starts the warning once the time left is shorter than the warning clip, so the clip ends
         // near spawn; the last second is skipped and it is not restarted while playing.

@@ -316,6 +316,33 @@ namespace Tests
         }
 
         [Fact]
+        public void DraggingTheMapMovesItWithThePointerOnAWideScreen()
+        {
+            var player = Start();
+            var camera = Main.Camera2DController.Camera;
+            var x = camera.transform.position.x;
+            player.Run("mouse 960 540");
+            player.Run("hold Mouse0");
+            player.Run("mouse 1152 540");
+            player.Run("release Mouse0");
+            // A tenth of the screen's width is a tenth of the view's width.
+            Assert.Equal(x - 0.1f * camera.orthographicSize * 2 * Screen.width / Screen.height, camera.transform.position.x, 3);
+        }
+
+        [Fact]
+        public void ADestroyedTrailNoLongerFollowsTheGameSpeed()
+        {
+            var player = Start();
+            player.Run("press Q");
+            var trail = Object.FindObjectOfType<Utils.UtilComponents.TrailSpeedComponent>().GetComponent<TrailRenderer>();
+            var time = trail.time;
+            Object.Destroy(trail.gameObject);
+            player.Run("wait 0.1");
+            player.Run("click SpeedX2");
+            Assert.Equal(time, trail.time);
+        }
+
+        [Fact]
         public void WeatherKeysChangeTheWeather()
         {
             var player = Start();

@@ -214,6 +214,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SpriteNamesMarkADestroyedDecorationAndCurveARoadOverTheLastAndFirstSides()
+        {
+            Add("gold_mine", CardRotation.Rotation0, 2, 0);
+            var model = _stage.Tiles[P(2, 0)].Buildings.Single().Model;
+            Assert.Equal("gold_mine_destroyed_decoration", ImageHelper.GetBuildingDestroyedDecorationSpriteName(model, CardRotation.Rotation0));
+
+            var sides = new[] { GroundType.Road, GroundType.Field, GroundType.Field, GroundType.Road }.ToList();
+            Assert.StartsWith("road_curved_", ImageHelper.GetDraftRoadSpriteName(CardRotation.Rotation0, sides));
+        }
+
+        [Fact]
         public void ACampGoesOnAnOpenFieldAndTakesTheRoadsBesideIt()
         {
             Add("village", CardRotation.Rotation0, 2, 0);

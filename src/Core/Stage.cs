@@ -541,14 +541,12 @@ namespace Core
                     }
                 }
 
-                // Here the break leaves the whole building loop, so at most one building is
-                // recorded in the area.
+                // Every building in the 3x3 area is recorded.
                 foreach (var building in Buildings)
                 {
                     if (areaEffect.Locations.Contains(building.Value.Location))
                     {
                         areaEffect.Buildings.Add(building.Key);
-                        break;
                     }
                 }
             }

@@ -20,15 +20,15 @@ namespace Utils
         }
 
         /// <summary>
-        /// Integer Random.Range excludes the upper bound, so rnd lies in [-20, count-2] and every
-        /// negative value picks the default image. With 5 images, 20 of 24 outcomes give the
+        /// Integer Random.Range excludes the upper bound, so rnd lies in [-20, count-1] and every
+        /// negative value picks the default image. With 5 images, 20 of 25 outcomes give the
         /// default; with none, it is always the default.
         /// </summary>
         public static String GetNeutralSpriteImageName()
         {
             string image;
             int imagesCount = GameDataManager.Settings.NeutralSpriteImages.Count;
-            int rnd = UnityEngine.Random.Range(-20, imagesCount - 1);
+            int rnd = UnityEngine.Random.Range(-20, imagesCount);
             if (rnd < 0)
             {
                 image = GameDataManager.Settings.DefaultSpriteImage;
@@ -76,9 +76,9 @@ namespace Utils
                     name = "road_deadend";
                     break;
                 case 2:
-                    // With exactly two roads the first one cannot be the last index, so index + 1
-                    // stays in range.
-                    if (sides[sides.IndexOf(GroundType.Road) + 1] == GroundType.Road)
+                    // Two roads are straight only when the second lies opposite the first; any
+                    // neighbours, the last and first sides too, make a curve.
+                    if (sides[(sides.IndexOf(GroundType.Road) + 2) % sides.Count] != GroundType.Road)
                     {
                         name = "road_curved";
                     }
@@ -104,8 +104,8 @@ namespace Utils
 
         public static String GetBuildingSpriteName(IBuildingModel model, CardRotation cardRotation)
         {
-            // Returns an empty string, not null, so the derived names become just "_decoration" or
-            // "_destroyed".
+            // Returns an empty string, not null, so the derived names become just "_decoration",
+            // "_destroyed" or "_destroyed_decoration".
             if (!model.Images.ContainsKey(cardRotation))
             {
                 return string.Empty;
@@ -126,7 +126,7 @@ namespace Utils
 
         public static String GetBuildingDestroyedDecorationSpriteName(IBuildingModel model, CardRotation cardRotation)
         {
-            return GetBuildingSpriteName(model, cardRotation).ToDecorationName();
+            return GetBuildingSpriteName(model, cardRotation).ToDestroyedName().ToDecorationName();
         }
 
         static string ToDestroyedName(this string mainSpriteName)

@@ -189,14 +189,14 @@ namespace Utils.Camera
                 if (_dragOrigin != null)
                 {
                     var distance = Vector2.Distance(Input.mousePosition, _dragOrigin.Value);
-                    // The viewport delta times the view height (2 × orthographicSize) gives world
-                    // units. E.g. at size 3, dragging a quarter of the screen height moves 1.5
-                    // units.
+                    // The viewport delta times the view height (2 × orthographicSize), and across
+                    // times the view width (height × aspect), gives world units. E.g. at size 3,
+                    // dragging a quarter of the screen height moves 1.5 units.
                     Vector3 pos = Camera.ScreenToViewportPoint(Input.mousePosition - _dragOrigin.Value);
                     // The anchor moves every frame, so each frame applies only the new motion.
                     _dragOrigin = Input.mousePosition;
                     var height = Camera.orthographicSize * 2;
-                    var move = new Vector2(-pos.x * height, -pos.y * height);
+                    var move = new Vector2(-pos.x * height * Camera.aspect, -pos.y * height);
 
                     if (PositionCheck(move))
                     {

@@ -20,9 +20,9 @@ namespace Utils.Camera
         public void Start()
         {
             _cameraTransform = Camera.transform;
-            // Yaw and pitch are seeded from this object's rotation, but the mouse-look writes them
-            // to the camera, so the two must start aligned or the first drag snaps.
-            var currentRotation = transform.eulerAngles;
+            // Yaw and pitch are seeded from the camera's rotation, which the mouse-look writes, so
+            // the first drag does not snap.
+            var currentRotation = _cameraTransform.eulerAngles;
 
             _yaw = currentRotation.y;
             _pitch = currentRotation.x;

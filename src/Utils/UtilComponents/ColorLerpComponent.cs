@@ -37,13 +37,13 @@ namespace Utils.UtilComponents
             float timeSinceStarted = Time.time - _timeStartedLerping;
             float percentageComplete = timeSinceStarted / LerpTimeSec;
 
-            while (true)
+            while (Sprite.color != _aimColour)
             {
                 timeSinceStarted = Time.time - _timeStartedLerping;
                 percentageComplete = timeSinceStarted / LerpTimeSec;
 
                 // Each step lerps from the current colour, so it closes part of the remaining gap.
-                // Color.Lerp clamps t to 1, which lands exactly on the target.
+                // Color.Lerp clamps t to 1, which lands exactly on the target and ends the loop.
                 var result = Color.Lerp(Sprite.color,_aimColour, percentageComplete);
     
                 Sprite.color = result;

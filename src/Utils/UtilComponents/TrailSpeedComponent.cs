@@ -18,6 +18,11 @@ namespace Utils.UtilComponents
             MainController.Instance.OnGameSpeedChanged += InstanceOnOnGameSpeedChanged;
         }
 
+        private void OnDestroy()
+        {
+            MainController.Instance.OnGameSpeedChanged -= InstanceOnOnGameSpeedChanged;
+        }
+
         private void InstanceOnOnGameSpeedChanged()
         {
             if (MainController.Instance.GameSpeed == 0)
