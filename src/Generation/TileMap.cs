@@ -416,10 +416,8 @@ namespace Generation
                     {
                         foreach (var tileBorder in deletedTile.BorderTiles)
                         {
-                            // True if this border also lists a root other than the one being
-                            // deleted.
-                            bool children = tileBorder.RootTile.Exists(x => x != deletedTile);
-                            if (!children)
+                            bool hasOtherRoot = tileBorder.RootTile.Exists(x => x != deletedTile);
+                            if (!hasOtherRoot)
                             {
                                 Map.Remove(tileBorder.Location);
                                 AddTile(tileBorder.Location);
