@@ -471,13 +471,11 @@ namespace Generation
 
         public void CloseAllTile()
         {
-            // The same dictionary, not a copy. Keys are snapshotted with ToList because AddBorder
-            // changes Map while the loop runs.
-            Dictionary<Point, TileData> MapClone = Map;
+            // Keys are snapshotted with ToList because AddBorder changes Map while the loop runs.
             foreach (var tile in Map.Keys.ToList())
             {
-                if (MapClone[tile] != null && MapClone[tile].TileType == Enums.GenerationTileType.Root)
-                    AddBorder(MapClone[tile].Location);
+                if (Map[tile] != null && Map[tile].TileType == Enums.GenerationTileType.Root)
+                    AddBorder(Map[tile].Location);
             }
         }
 
