@@ -583,7 +583,7 @@ namespace Generation
         /// Array index (i,j) maps to the centred point (MapSize/2 - i, MapSize/2 - j), matching the
         /// layout used by FillMap.
         /// </summary>
-        private void CreateNoiseMap(int[,] Map, bool inverse, bool UseRule, string code)
+        private void CreateNoiseMap(int[,] noiseMap, bool inverse, bool UseRule, string code)
         {
             for (var i = 1; i < MapSize.x; i++)
             {
@@ -592,14 +592,14 @@ namespace Generation
                     Point p = new Point();
                     if (!inverse)
                     {
-                        if (Map[i, j] == 1)
+                        if (noiseMap[i, j] == 1)
                             p = new Point(MapSize.x / 2 - i, MapSize.y / 2 - j);
                         else
                             continue;
                     }
                     else
                     {
-                        if (Map[i, j] == 0)
+                        if (noiseMap[i, j] == 0)
                             p = new Point(MapSize.x / 2 - i, MapSize.y / 2 - j);
                         else
                             continue;
