@@ -120,7 +120,7 @@ namespace Generation
             TileObject tile;
             if (data != null)
             {
-                tile = Instantiate(TilePrefab, (Vector3) Map2DHelper.ConvertToMapPoint(position),
+                tile = Instantiate(TilePrefab, Map2DHelper.ConvertToMapPoint(position),
                     Quaternion.identity);
                 CurrentGeneration.Add(tile.gameObject);
                 tile.TileData = data;
@@ -128,7 +128,7 @@ namespace Generation
             }
             else
             {
-                tile = Instantiate(TilePrefab, (Vector3) Map2DHelper.ConvertToMapPoint(position),
+                tile = Instantiate(TilePrefab, Map2DHelper.ConvertToMapPoint(position),
                     Quaternion.identity);
                 CurrentGeneration.Add(tile.gameObject);
                 tile.Init();
@@ -158,7 +158,7 @@ namespace Generation
         private TileObject CreateTile(Point position, TileData data)
         {
             TileObject tile =
-                Instantiate(TilePrefab, (Vector3) Map2DHelper.ConvertToMapPoint(position), Quaternion.identity);
+                Instantiate(TilePrefab, Map2DHelper.ConvertToMapPoint(position), Quaternion.identity);
             if (data != null)
                 tile.TileData = data;
             tile.Init();
