@@ -182,10 +182,10 @@ namespace Generation
 
                 // The saved lengths are half the working size; LoadMap rebuilds the size as length
                 // * 2. For example, MapSize 20 saves 10 and loads back as 20.
-                var monoSize = MapSize / 2;
+                var halfSize = MapSize / 2;
                 rootNode.Add("Season", "Summer");
-                rootNode.Add("XLength", monoSize.x.ToString());
-                rootNode.Add("YLength", monoSize.y.ToString());
+                rootNode.Add("XLength", halfSize.x.ToString());
+                rootNode.Add("YLength", halfSize.y.ToString());
                 var Tiles = new YamlSequenceNode();
                 // Empty cells are not written; only cells holding tile data go into StartTiles.
                 foreach (Point point in TileMap.Map.Keys)
@@ -239,13 +239,13 @@ namespace Generation
                 builder.AppendLine(File.ReadAllText(filePath).Replace("---", ""));
 
                 MapModel missionData = new DeserializerBuilder().Build().Deserialize<MapModel>(builder.ToString());
-                var MapData = new Vector2Int(missionData.XLength, missionData.YLength);
+                var halfSize = new Vector2Int(missionData.XLength, missionData.YLength);
                 // Inverse of the halving in SaveMap.
-                var FullMapData = MapData * 2;
+                var fullSize = halfSize * 2;
 
                 // This constructor picks a random seed, so a loaded map does not restore the seed
                 // used to generate it.
-                TileMap = new TileMap(FullMapData);
+                TileMap = new TileMap(fullSize);
                 TileMap.FillMap();
                 foreach (MissionStartTileModel model in missionData.StartTiles)
                 {
