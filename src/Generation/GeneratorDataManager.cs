@@ -34,9 +34,9 @@ namespace Generation
             if (DataLoaded) return;
             var timer = System.Diagnostics.Stopwatch.StartNew();
 
-            var levelFileNames = new DirectoryInfo(Path.Combine(Application.streamingAssetsPath, _generatorDataDirectoryName)).GetFiles();
+            var dataFiles = new DirectoryInfo(Path.Combine(Application.streamingAssetsPath, _generatorDataDirectoryName)).GetFiles();
 
-            if (!levelFileNames.Any())
+            if (!dataFiles.Any())
             {
                 Debug.LogError("Cannot load game data!");
             }
@@ -45,7 +45,7 @@ namespace Generation
             // single one is placed first.
             var fileConcat = new StringBuilder().AppendLine("---");
 
-            foreach (var fileInfo in levelFileNames)
+            foreach (var fileInfo in dataFiles)
             {
                 // Only files with the exact lowercase extension ".yaml" are read.
                 if (fileInfo.Extension != ".yaml")
