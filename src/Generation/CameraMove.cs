@@ -87,8 +87,6 @@ namespace Generation
 
             if (_dragOrigin != null)
             {
-                var distance = Vector2.Distance(Input.mousePosition, (Vector2)_dragOrigin.Value);
-
                 // The pixel delta is turned into a viewport fraction, so one full screen width is
                 // 1.
                 var pos = Camera.ScreenToViewportPoint(Input.mousePosition - _dragOrigin.Value);
