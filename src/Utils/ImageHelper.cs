@@ -164,22 +164,22 @@ namespace Utils
             // Orientation comes from the first rotated side only: Top gives 0, Right 270, Bottom
             // 180, anything else 90.
             List<Direction> rotatedRelativeToCard = tileCardRotation.RotateDirections(sides);
-            CardRotation finalCloseness;
+            CardRotation finalOrientation;
             if (rotatedRelativeToCard[0] == Direction.Top)
             {
-                finalCloseness = CardRotation.Rotation0;
+                finalOrientation = CardRotation.Rotation0;
             }
             else if (rotatedRelativeToCard[0] == Direction.Right)
             {
-                finalCloseness = CardRotation.Rotation270;
+                finalOrientation = CardRotation.Rotation270;
             }
             else if (rotatedRelativeToCard[0] == Direction.Bottom)
             {
-                finalCloseness = CardRotation.Rotation180;
+                finalOrientation = CardRotation.Rotation180;
             }
             else
             {
-                finalCloseness = CardRotation.Rotation90;
+                finalOrientation = CardRotation.Rotation90;
             }
 
             string roadType;
@@ -201,7 +201,7 @@ namespace Utils
 
             // For example, a finished straight road at Rotation90 gives
             // "completed_road_straight_rotation90".
-            var sprName = roadType + "_" + finalCloseness.ToString().ToLower();
+            var sprName = roadType + "_" + finalOrientation.ToString().ToLower();
             if (!isInConstruction)
             {
                 return "completed_" + sprName;
