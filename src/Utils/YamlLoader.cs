@@ -53,20 +53,20 @@ namespace Utils
                 return dictionary[entityCode];
             }
 
-            FileInfo[] mapFiles = new DirectoryInfo(Path.Combine(Application.streamingAssetsPath, directoryName)).GetFiles();
+            FileInfo[] files = new DirectoryInfo(Path.Combine(Application.streamingAssetsPath, directoryName)).GetFiles();
             // The file name must match exactly, e.g. code "m1" needs "m1.yaml".
-            string mapFileName = entityCode + FileExtensionYaml;
+            string fileName = entityCode + FileExtensionYaml;
 
-            FileInfo mapFile = mapFiles.FirstOrDefault(x => x.Name == mapFileName);
+            FileInfo file = files.FirstOrDefault(x => x.Name == fileName);
 
-            if (mapFile == null)
+            if (file == null)
             {
                 throw new NotImplementedException("Can't load map " + entityCode);
             }
 
-            string mapFileInfo = File.ReadAllText(mapFile.FullName);
+            string text = File.ReadAllText(file.FullName);
 
-            T model = new DeserializerBuilder().Build().Deserialize<T>(mapFileInfo);
+            T model = new DeserializerBuilder().Build().Deserialize<T>(text);
             // Code comes from the file name and replaces any Code value read from the YAML.
             model.Code = entityCode;
 
@@ -77,15 +77,15 @@ namespace Utils
 
         public static void LoadYamlFromFiles(DirectoryInfo info, StringBuilder gameDataString)
         {
-            FileInfo[] mapFiles = info.GetFiles();
+            FileInfo[] files = info.GetFiles();
 
             // An empty folder only logs an error, and the text gathered so far is still used.
-            if (!mapFiles.Any())
+            if (!files.Any())
             {
                 Debug.LogError("Cannot load game data!");
             }
 
-            foreach (var file in mapFiles)
+            foreach (var file in files)
             {
                 // The extension comparison is case-sensitive, so ".YAML" files are skipped.
                 if (file.Extension != FileExtensionYaml)
