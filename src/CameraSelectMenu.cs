@@ -74,8 +74,6 @@ public class CameraSelectMenu : MonoBehaviour
     {
         if( _dragOrigin != null)
         {
-            float distance = Vector2.Distance(Input.mousePosition, _dragOrigin.Value);
-
             Vector3 pos = _camera.ScreenToViewportPoint(Input.mousePosition - _dragOrigin.Value);
             // Reset the origin every frame so the next offset covers only one frame's cursor
             // movement, not the movement since the press.

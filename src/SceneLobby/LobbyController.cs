@@ -119,8 +119,7 @@ namespace SceneLobby
             while (FadeImage.color != aimColour)
             {
                 timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
-                Color newColor = Color.Lerp(FadeImage.color, aimColour, timeSinceStarted);
-                FadeImage.color = newColor;
+                FadeImage.color = Color.Lerp(FadeImage.color, aimColour, timeSinceStarted);
 
                 yield return new WaitForFixedUpdate();
             }
@@ -171,9 +170,7 @@ namespace SceneLobby
             while (FadeImage.color != aimColour)
             {
                 timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
-                Color currentColour = FadeImage.color;
-                Color newColor = Color.LerpUnclamped(currentColour, aimColour, timeSinceStarted);
-                FadeImage.color = newColor;
+                FadeImage.color = Color.LerpUnclamped(FadeImage.color, aimColour, timeSinceStarted);
                 // Volume drops by a growing fraction each step. Once t reaches 1 it hits zero, and
                 // AudioSource clamps any value below that.
                 AudioSource.volume -= AudioSource.volume * timeSinceStarted;
