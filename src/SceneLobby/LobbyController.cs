@@ -73,30 +73,30 @@ namespace SceneLobby
             float timeStartedLerping = Time.time;
             // Lerp clamps t at 1, so the loop ends by 20 s at the latest. It usually ends earlier,
             // because each step lerps from the current colour.
-            float timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
+            float percentageComplete = (Time.time - timeStartedLerping) / LerpTimeSec;
             while (FadeImage.color != aimColour)
             {
-                timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
-                FadeImage.color = Color.Lerp(FadeImage.color, aimColour, timeSinceStarted);
+                percentageComplete = (Time.time - timeStartedLerping) / LerpTimeSec;
+                FadeImage.color = Color.Lerp(FadeImage.color, aimColour, percentageComplete);
                 // After 95% of the lerp time the full-screen image fades in as well.
-                if (timeSinceStarted > 0.95)
+                if (percentageComplete > 0.95)
                 {
                     FadeFullImage.enabled = true;
-                    FadeFullImage.color = Color.Lerp(FadeFullImage.color, aimColour, timeSinceStarted);
+                    FadeFullImage.color = Color.Lerp(FadeFullImage.color, aimColour, percentageComplete);
                 }
-                MainCamera.position = Vector3.Lerp(MainCamera.position, MainCameraZoomedPosition.position, timeSinceStarted);
+                MainCamera.position = Vector3.Lerp(MainCamera.position, MainCameraZoomedPosition.position, percentageComplete);
 
                 // Each step targets a point 500 units beyond the object's current position, so the
                 // target moves along with the object.
                 foreach (Transform objectRight in ObjectsGoesRight)
                 {
                     Vector3 shifted = new Vector3(objectRight.position.x + _objectsShift, objectRight.position.y, objectRight.position.z);
-                    objectRight.position = Vector3.Lerp(objectRight.position, shifted, timeSinceStarted);
+                    objectRight.position = Vector3.Lerp(objectRight.position, shifted, percentageComplete);
                 }
                 foreach (Transform objectLeft in ObjectsGoesLeft)
                 {
                     Vector3 shifted = new Vector3(objectLeft.position.x - _objectsShift, objectLeft.position.y, objectLeft.position.z);
-                    objectLeft.position = Vector3.Lerp(objectLeft.position, shifted, timeSinceStarted);
+                    objectLeft.position = Vector3.Lerp(objectLeft.position, shifted, percentageComplete);
                 }
                 // Advances once per physics step.
                 yield return new WaitForFixedUpdate();
@@ -115,11 +115,11 @@ namespace SceneLobby
         {
             Color aimColour = new Color(0, 0, 0, 0);
             float timeStartedLerping = Time.time;
-            float timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
+            float percentageComplete = (Time.time - timeStartedLerping) / LerpTimeSec;
             while (FadeImage.color != aimColour)
             {
-                timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
-                FadeImage.color = Color.Lerp(FadeImage.color, aimColour, timeSinceStarted);
+                percentageComplete = (Time.time - timeStartedLerping) / LerpTimeSec;
+                FadeImage.color = Color.Lerp(FadeImage.color, aimColour, percentageComplete);
 
                 yield return new WaitForFixedUpdate();
             }
@@ -166,18 +166,18 @@ namespace SceneLobby
             Color aimColour = Color.black;
             FadeImage.enabled = true;
             float timeStartedLerping = Time.time;
-            float timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
+            float percentageComplete = (Time.time - timeStartedLerping) / LerpTimeSec;
             while (FadeImage.color != aimColour)
             {
-                timeSinceStarted = (Time.time - timeStartedLerping) / LerpTimeSec;
-                FadeImage.color = Color.LerpUnclamped(FadeImage.color, aimColour, timeSinceStarted);
+                percentageComplete = (Time.time - timeStartedLerping) / LerpTimeSec;
+                FadeImage.color = Color.LerpUnclamped(FadeImage.color, aimColour, percentageComplete);
                 // Volume drops by a growing fraction each step. Once t reaches 1 it hits zero, and
                 // AudioSource clamps any value below that.
-                AudioSource.volume -= AudioSource.volume * timeSinceStarted;
+                AudioSource.volume -= AudioSource.volume * percentageComplete;
 
                 // Past half the lerp time the loop stops yielding and completes the fade within
                 // the current frame.
-                if (!(timeSinceStarted > 0.5))
+                if (!(percentageComplete > 0.5))
                     yield return new WaitForFixedUpdate();
             }
 
