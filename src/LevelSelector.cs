@@ -98,13 +98,13 @@ public class LevelSelector : MonoBehaviour
         {
             // Any passed mission among the set slots unlocks the next stage; Find yields null when
             // none is passed, which tests false.
-            var isPassedLastMission = Stage[stageIndex].map
+            var passedMission = Stage[stageIndex].map
                 .ToList()
                 .Where(x => x.IsSet)
                 .ToList()
                 .Find(x => x.IsPassed);
 
-            if (!isPassedLastMission)
+            if (!passedMission)
             {
                 continue;
             }
