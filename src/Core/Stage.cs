@@ -475,9 +475,7 @@ namespace Core
             }
 
             var building = Buildings[buildingCode];
-            var point = building.Location;
-            var areaEffect = GetAreaEffectLocations(point, (IBuildingModel)(building.Model as BuildingModel));
-            return areaEffect;
+            return GetAreaEffectLocations(building.Location, building.Model);
         }
 
         public AreaEffect GetAreaEffectLocations(Point location, int radius)
@@ -757,8 +755,7 @@ namespace Core
                 }
             }
 
-            var mc = MainController.Instance;
-            mc.RemoveTile(rtile);
+            MainController.Instance.RemoveTile(rtile);
             Tiles.Remove(point);
         }
 
