@@ -22,10 +22,10 @@ namespace Core
 
         public Point CentralPosition;
 
-        public Castle(Guid id, IList<CastlePart> tiles)
+        public Castle(Guid id, IList<CastlePart> castleParts)
         {
             Title = NameHelper.GetFreeCastleName();    
-            CastleParts = tiles;
+            CastleParts = castleParts;
             Id = id;
             CentralPosition = CalculateCentralPosition();
         }

@@ -354,7 +354,7 @@ namespace Core
                 TryAddExternalBorder(externalBorders, Direction.Left, Tiles[left].TileModel.GetGroundType(Tiles[left].CardRotation, 1));
             }
 
-            var cardModel = GameDataManager.Tiles[cardCode];
+            var tileModel = GameDataManager.Tiles[cardCode];
             // A rotation counts only if all four sides pass; a side with no neighbour border, or
             // whose neighbour shows GroundType.None, always passes.
             foreach (CardRotation rotation in Enum.GetValues(typeof(CardRotation)))
@@ -362,7 +362,7 @@ namespace Core
                 var score = 0;
                 for (var i = 0; i < 4; i++)
                 {
-                    if (!externalBorders.ContainsKey((Direction)i) || externalBorders[(Direction)i] == cardModel.GetGroundType(rotation, i))
+                    if (!externalBorders.ContainsKey((Direction)i) || externalBorders[(Direction)i] == tileModel.GetGroundType(rotation, i))
                     {
                         score++;
                     }
@@ -447,10 +447,10 @@ namespace Core
             // Each perk is looked up once. A stackable perk is then applied once per building that
             // hits the castle, and any other perk only once. Example: two such buildings with a
             // stackable perk give two applications.
-            var activatedBuildings = activatedPerks.Distinct().Select(x => GameDataManager.Perks[x]).ToArray();
-            for (var index = 0; index < activatedBuildings.Length; index++)
+            var areaPerks = activatedPerks.Distinct().Select(x => GameDataManager.Perks[x]).ToArray();
+            for (var index = 0; index < areaPerks.Length; index++)
             {
-                var areaPerk = activatedBuildings[index];
+                var areaPerk = areaPerks[index];
                 var count = activatedPerks.Count(x => x == areaPerk.Code);
 
                 if (areaPerk.CanStack)
@@ -675,11 +675,11 @@ namespace Core
 
                 foreach (var location in locations)
                 {
-                    var buildingPerk = Tiles[location]
+                    var hasDoubleRewardPerk = Tiles[location]
                         .Buildings
                         .Any(x => x.Model.Perks.Contains("perk_double_road_reward"));
 
-                    if (buildingPerk)
+                    if (hasDoubleRewardPerk)
                     {
                         goldCount *= 2;
                         break;
