@@ -56,7 +56,7 @@ namespace PlayerData
 
             // A fresh Guid per element gives a random order for the fill-up phase. Stage order
             // does not apply here.
-            var orderedValues = campaignModel.Stages.SelectMany(x => x.Missions).OrderBy(x => System.Guid.NewGuid()).ToArray();
+            var shuffledMissionCodes = campaignModel.Stages.SelectMany(x => x.Missions).OrderBy(x => System.Guid.NewGuid()).ToArray();
 
             var addedMissionCodes = new List<string>();
             var placeNumbers = new Dictionary<string, List<int>>();
@@ -98,7 +98,7 @@ namespace PlayerData
             // Example: 3 stages with a minimum of 2 each and a total of 8 leave 2 missions to be
             // drawn from the shuffled pool.
             if (campaignModel.MissionsTotalCount > addedMissionCodes.Count) {
-                var allMissionCodes = orderedValues.Where(x => !addedMissionCodes.Contains(x)).Distinct().ToArray();
+                var allMissionCodes = shuffledMissionCodes.Where(x => !addedMissionCodes.Contains(x)).Distinct().ToArray();
 
                 foreach (var missionCode in allMissionCodes) {
 
@@ -151,7 +151,7 @@ namespace PlayerData
         /// Clears and saves the campaign only when every mission in the last stage is passed.
         /// </summary>
         public static bool TryFinishCampaign() {
-            if (CurrentMissionIsLast()) {
+            if (IsLastStagePassed()) {
                 PlayerDataManager.Player.CurrentCampaign = null;
                 Core.DataAccess.LocalStorage.SavePlayer(PlayerDataManager.Player);
                 return true;
@@ -173,11 +173,11 @@ namespace PlayerData
         /// With no missions placed in the last stage, All returns true, so the campaign counts as
         /// finished.
         /// </summary>
-        private static bool CurrentMissionIsLast() {
+        private static bool IsLastStagePassed() {
             var campaign = PlayerDataManager.Player.CurrentCampaign;
             var campaignModel = GameDataManager.Campaigns[campaign.Code];
-            int lastStageNumber = campaignModel.Stages.Length;
-            var lastMissions = campaign.Missions.Where(x => x.StageNumber == (lastStageNumber - 1));
+            int stageCount = campaignModel.Stages.Length;
+            var lastMissions = campaign.Missions.Where(x => x.StageNumber == (stageCount - 1));
             return lastMissions.All(x => x.IsPassed);
         }
     }
