@@ -111,10 +111,8 @@ namespace SceneMain
 
         public static MainController Instance { get; private set; }
 
-#pragma warning disable 109
-        public new bool IsSelectionBlocked { get; set; }
+        public bool IsSelectionBlocked { get; set; }
 
-#pragma warning restore 109
         public MissionModel CurrentMission { get; private set; }
         public MapModel CurrentMap { get; private set; }
 
