@@ -12,15 +12,14 @@ namespace SceneMain
     /// </summary>
     public class GoldController : MonoBehaviour
     {
-        private float _actionTimeLeftMs = 0;
+        private float _actionTimeLeftSec = 0;
         public Text GoldLabel;
         public CoinController CoinController;
 
         /// <summary>
-        /// Despite the suffix, the timer counts in GoldFrequencySec units, so this is the fraction
-        /// of the period left.
+        /// The fraction of the gold period left.
         /// </summary>
-        public float GoldInProductionFillAmount => _actionTimeLeftMs / Utils.GameDataManager.Settings.GoldFrequencySec;
+        public float GoldInProductionFillAmount => _actionTimeLeftSec / Utils.GameDataManager.Settings.GoldFrequencySec;
 
         public int CurrentOverload { get; private set; }
 
@@ -45,18 +44,18 @@ namespace SceneMain
             // first Update pays at once.
             if (GoldInProduction > 0)
             {
-                _actionTimeLeftMs = Utils.GameDataManager.Settings.GoldFrequencySec;
+                _actionTimeLeftSec = Utils.GameDataManager.Settings.GoldFrequencySec;
             }
         }
 
         public void Update()
         {
-            if (_actionTimeLeftMs > 0)
+            if (_actionTimeLeftSec > 0)
             {
-                _actionTimeLeftMs -= Time.deltaTime * MainController.Instance.GameSpeed;
+                _actionTimeLeftSec -= Time.deltaTime * MainController.Instance.GameSpeed;
             }
 
-            if (_actionTimeLeftMs <= 0)
+            if (_actionTimeLeftSec <= 0)
             {
                 // Pays the amount worked out on the previous tick, then recomputes for the next
                 // one.
@@ -67,7 +66,7 @@ namespace SceneMain
 
                 // Added rather than reset so a long frame carries its overshoot into the next
                 // period.
-                _actionTimeLeftMs += Utils.GameDataManager.Settings.GoldFrequencySec;
+                _actionTimeLeftSec += Utils.GameDataManager.Settings.GoldFrequencySec;
             }
         }
 
