@@ -110,9 +110,9 @@ namespace SceneMain
             if (gold > CurrentGold)
             {
                 // With gold 4, paying 7 empties gold and adds 3 to overload.
-                var width = gold - CurrentGold;
+                var overdraft = gold - CurrentGold;
                 CurrentGold = 0;
-                CurrentOverload += width;
+                CurrentOverload += overdraft;
             }
             else
                 CurrentGold -= gold;
