@@ -20,7 +20,7 @@ namespace SceneMain
     {
         private const float CardSelectedVerticalShift = 87.5f;
         private const float CardSelectedHorizontalShift = 75;
-        private float _drawCardCdTimeLeftMs = 0;
+        private float _drawCardCdTimeLeftSec = 0;
 
 
         public Transform Container;
@@ -35,7 +35,7 @@ namespace SceneMain
         public void Init()
         {
             // Drawing waits one full period after Init; there is no draw at start.
-            _drawCardCdTimeLeftMs = Utils.GameDataManager.Settings.DrawCardFrequencySec;
+            _drawCardCdTimeLeftSec = Utils.GameDataManager.Settings.DrawCardFrequencySec;
 
             UpdateCards();
         }
@@ -46,18 +46,18 @@ namespace SceneMain
             // the hand is full, and resumes from where it was.
             if (CanDrawCard())
             {
-                if (_drawCardCdTimeLeftMs > 0)
+                if (_drawCardCdTimeLeftSec > 0)
                 {
-                    _drawCardCdTimeLeftMs -= Time.deltaTime * MainController.Instance.GameSpeed;
+                    _drawCardCdTimeLeftSec -= Time.deltaTime * MainController.Instance.GameSpeed;
                 }
 
-                if (_drawCardCdTimeLeftMs <= 0)
+                if (_drawCardCdTimeLeftSec <= 0)
                 {
                     MainController.Instance.Stage.DrawCards(1);
                     UpdateCards();
 
                     // Added rather than reset so overshoot carries into the next draw period.
-                    _drawCardCdTimeLeftMs += Utils.GameDataManager.Settings.DrawCardFrequencySec;
+                    _drawCardCdTimeLeftSec += Utils.GameDataManager.Settings.DrawCardFrequencySec;
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace SceneMain
             if (CanDrawCard())
             {
                 // Fill runs from 1 down to 0 as the next draw nears.
-                CardTakeProgressBar.fillAmount = _drawCardCdTimeLeftMs / Utils.GameDataManager.Settings.DrawCardFrequencySec;
+                CardTakeProgressBar.fillAmount = _drawCardCdTimeLeftSec / Utils.GameDataManager.Settings.DrawCardFrequencySec;
             }
 
             DeckImage.color = MainController.Instance.Stage.DeckCards.Count == 0 ? new Color(0.5f, 0.5f, 0.5f) : new Color(1, 1, 1);
