@@ -75,11 +75,11 @@ namespace SceneMain.Prefabs
 
                 // The bullet's configured speed, looked up by Code; a Code missing from the bullet
                 // data throws here.
-                float minRange = GameDataManager.Bullets[Code].Speed;
+                float bulletSpeed = GameDataManager.Bullets[Code].Speed;
 
                 // Control point of the curve: the midpoint between start and target, raised below
                 // by the flight distance.
-                Vector3 start = (_target.transform.position + _startPosition) / 2f;
+                Vector3 control = (_target.transform.position + _startPosition) / 2f;
 
                 // Miss size grows with tower range and distance; for example range 50 and distance
                 // 10 scale the offset by 0.5 times 10 equals 5.
@@ -89,7 +89,7 @@ namespace SceneMain.Prefabs
                 Vector3 end = _target.transform.position + RandomEndPoint;
                 Vector3 acceptedEndPoint = _target.transform.position;
 
-                start.y = Mathf.Abs(start.y) + Vector3.Distance(_startPosition, acceptedEndPoint);
+                control.y = Mathf.Abs(control.y) + Vector3.Distance(_startPosition, acceptedEndPoint);
 
                 if (_currentFlyTime >= 0)
                 {
@@ -97,12 +97,12 @@ namespace SceneMain.Prefabs
                     // shot takes 8 times longer than a 1 unit shot rather than 16.
                     float distanceSpeedModif = Mathf.Pow(Vector3.Distance(_startPosition, _target.transform.position), _distanceSpeedModif);
 
-                    _currentFlyTime -= Time.deltaTime * MainController.Instance.GameSpeed * (minRange / distanceSpeedModif);
+                    _currentFlyTime -= Time.deltaTime * MainController.Instance.GameSpeed * (bulletSpeed / distanceSpeedModif);
 
                     // A point slightly earlier on the curve gives the direction used to rotate the
                     // arrow image.
-                    Vector3 oldPosition = MathfHelper.GetCurve(_currentFlyTime - Time.deltaTime, end, start, _startPosition);
-                    Vector3 newPosition = MathfHelper.GetCurve(_currentFlyTime, end, start, _startPosition);
+                    Vector3 oldPosition = MathfHelper.GetCurve(_currentFlyTime - Time.deltaTime, end, control, _startPosition);
+                    Vector3 newPosition = MathfHelper.GetCurve(_currentFlyTime, end, control, _startPosition);
 
                     // для измерения угла
                     transform.position = newPosition;
