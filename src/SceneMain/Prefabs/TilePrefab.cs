@@ -291,7 +291,7 @@ namespace SceneMain.Prefabs
       HighlightController.Clear();
     }
 
-    public void SetCardDraft(CardRotation[] suitableRotations, string сardType)
+    public void SetCardDraft(CardRotation[] suitableRotations, string cardCode)
     {
       // A tile that is already drafting keeps its current draft; a second call changes nothing.
       if (CurrentMode == Mode.Draft) { return; }
@@ -299,7 +299,7 @@ namespace SceneMain.Prefabs
       // DraftCardRotation.
       if (suitableRotations.Length == 0) { throw new System.Exception("TilePrefab: No suitable rotations!"); }
 
-      _draftModel = GameDataManager.Tiles[сardType];
+      _draftModel = GameDataManager.Tiles[cardCode];
       _draftSuitableRotations = suitableRotations;
       _draftRotationIndex = 0;
       var castleParts = new List<BuildingModel>();
