@@ -23,7 +23,7 @@ namespace SceneMain.Containers
 
         protected T2D CreateItem(string code, Vector2 point)
         {
-            var item = Instantiate(PrefabBundleLoader.GetPrefab<T2D>(code), (Vector3)point, Quaternion.identity, transform);
+            var item = Instantiate(PrefabBundleLoader.GetPrefab<T2D>(code), point, Quaternion.identity, transform);
             item.Code = code;
             return item;
         }

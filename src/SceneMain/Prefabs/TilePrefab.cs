@@ -233,7 +233,7 @@ namespace SceneMain.Prefabs
         }
       }
       // Draft returned earlier, so this line always gives null here.
-      return CurrentMode != Mode.Draft ? null : (IAutoConfirmable)this;
+      return CurrentMode != Mode.Draft ? null : this;
     }
     #endregion
 
@@ -352,10 +352,9 @@ namespace SceneMain.Prefabs
       {
         foreach (var childPrefab in _castlePartDraftPrefabs)
         {
-          MonoBehaviour prefab = childPrefab;
           // Deactivated first because Destroy only takes effect at the end of the frame.
-          prefab.gameObject.SetActive(false);
-          Destroy(prefab.gameObject);
+          childPrefab.gameObject.SetActive(false);
+          Destroy(childPrefab.gameObject);
         }
         _castlePartDraftPrefabs.Clear();
       }

@@ -83,9 +83,8 @@ namespace SceneMain.Windows
             {
                 // Hiding the tile first removes it from view this frame, since Destroy only takes
                 // effect at the end of the frame.
-                var component = bonus as Component;
-                component.gameObject.SetActive(false);
-                Destroy(component.gameObject);
+                bonus.gameObject.SetActive(false);
+                Destroy(bonus.gameObject);
             }
             _tileUpgradeInfoPrefabs.Clear();
         }

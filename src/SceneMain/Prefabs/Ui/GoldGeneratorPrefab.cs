@@ -56,7 +56,7 @@ namespace SceneMain.Prefabs.Ui
             var sprite = Utils.ImageHelper.GoldStatusSprite(count);
             CoinImage.sprite = sprite;
 
-            var maxGold = (int)MainController.Instance.GoldController.CurrentMaxGold;
+            var maxGold = MainController.Instance.GoldController.CurrentMaxGold;
             // Fill is capped at 1; e.g. 5 of max 10 gives 0.5 and moves the stack down by 0.1.
             float percent = (float)count / (float)maxGold;
             if (percent > 1)
