@@ -217,9 +217,8 @@ namespace SceneMain
             AudioSFX_Controller.UnMute();
             
             timer.Stop();
-            var timeTaken = timer.ElapsedMilliseconds;
             Debug.Log(String.Format("Loading... Main Controller... {0} ms passed",
-                timeTaken));
+                timer.ElapsedMilliseconds));
         }
 
         public void Start()
