@@ -48,9 +48,9 @@ namespace SceneMain
             }
         }
 
-        public void AddRoad(Road castle)
+        public void AddRoad(Road road)
         {
-            Roads.Add(castle.Id, new RoadPrefab(castle));
+            Roads.Add(road.Id, new RoadPrefab(road));
         }
 
         public void OnTileRemove(Tile tile)

@@ -33,7 +33,7 @@ namespace SceneMain
             CastlePartUpgradeWindow.gameObject.SetActive(false);
         }
 
-        public void ShowCampInfoWindow(CampPrefab castlePrefab)
+        public void ShowCampInfoWindow(CampPrefab campPrefab)
         {
             // Info windows are created once per name on first use and then reused.
             var windowName = "CampInfoWindow";
@@ -48,7 +48,7 @@ namespace SceneMain
                 _infoWindows.Add(windowName, window);
             }
 
-            window.Init(castlePrefab);
+            window.Init(campPrefab);
             window.gameObject.SetActive(true);
         }
 

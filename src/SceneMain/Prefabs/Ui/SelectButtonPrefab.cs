@@ -10,9 +10,9 @@ namespace SceneMain.Prefabs.Ui
     {
         private IGlobalSelectable _selectableObject;
 
-        public void Init(IGlobalSelectable castle)
+        public void Init(IGlobalSelectable selectable)
         {
-            _selectableObject = castle;
+            _selectableObject = selectable;
         }
 
         public void OnClick_Select()
