@@ -21,11 +21,11 @@ namespace SceneMain
                 // updated here.
                 if (!Towers.ContainsKey(tower.Id))
                 {
-                    var tilePrefab = Instantiate(TowerPrefab, Map2DHelper.ConvertToMapPoint(tower.X, tower.Y),
+                    var towerPrefab = Instantiate(TowerPrefab, Map2DHelper.ConvertToMapPoint(tower.X, tower.Y),
                         Quaternion.identity);
-                    tilePrefab.transform.SetParent(Container, false);
-                    tilePrefab.Init(tower);
-                    Towers.Add(tower.Id, tilePrefab);
+                    towerPrefab.transform.SetParent(Container, false);
+                    towerPrefab.Init(tower);
+                    Towers.Add(tower.Id, towerPrefab);
                 }
             }
         }
