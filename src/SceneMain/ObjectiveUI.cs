@@ -43,9 +43,9 @@ namespace SceneMain
             {
                 case ObjectiveCode.Wave:
                     waveCount = MainController.Instance.CurrentMission.Waves.Length;
-                    // Zero waves left picks the start template, which gets only the total.
-                    // Otherwise the template gets the total and the waves left.
-                    if (ObjectivesHelper.WavesLeft() == 0)
+                    // Zero waves beaten picks the start template, which gets only the total.
+                    // Otherwise the template gets the total and the waves beaten.
+                    if (ObjectivesHelper.WavesBeaten() == 0)
                     {
                         var template = LocalizationDataManager.Translate(
                             GameDataManager.Settings.ObjectiveStartWaveTextTranslation);
@@ -56,7 +56,7 @@ namespace SceneMain
                         var template = LocalizationDataManager.Translate(
                             GameDataManager.Settings.ObjectiveWaveTextTranslation);
                         TextLabel.text = string.Format(template, waveCount,
-                            ObjectivesHelper.WavesLeft());
+                            ObjectivesHelper.WavesBeaten());
                     }
 
                     break;

@@ -30,7 +30,7 @@ namespace SceneMain.Helpers
         /// Waves spawned so far whose orcs are all down, so 0 until the first wave is beaten (the
         /// panel shows its start text while this is 0).
         /// </summary>
-        public static int WavesLeft()
+        public static int WavesBeaten()
         {
             return _waves.Count(x => x.All(orx => !orx.gameObject.activeSelf));
         }
@@ -40,7 +40,7 @@ namespace SceneMain.Helpers
         /// </summary>
         public static void WaveObjectiveUpdate()
         {
-            var isDone = WavesLeft() >= MainController.Instance.CurrentMission.Waves.Length;
+            var isDone = WavesBeaten() >= MainController.Instance.CurrentMission.Waves.Length;
             MainController.Instance.ObjectiveController.ObjectiveUpdate(ObjectiveCode.Wave, isDone);
         }
 
