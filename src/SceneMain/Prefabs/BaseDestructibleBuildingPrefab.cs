@@ -190,7 +190,7 @@ namespace SceneMain.Prefabs
         {
             // The container stays active during the fade out and is only hidden after the fade
             // time has passed.
-            StartCoroutine(LightOnDelay(time));
+            StartCoroutine(LightsOffDelay(time));
         }
 
         public void AliveState()
@@ -230,7 +230,7 @@ namespace SceneMain.Prefabs
             }
         }
 
-        private IEnumerator LightOnDelay(float time)
+        private IEnumerator LightsOffDelay(float time)
         {
             foreach (var item in _lights)
             {
