@@ -22,7 +22,7 @@ namespace SceneMain.Prefabs.Units
     {
         private float _timeToNextSpeedChange;
         private float _currentSpeed;
-        private float _speedChangeFrequency;
+        private float _speedChangeInterval;
         private Transform _defaultTarget;
         public AIPath AiPath;
         public Seeker AiSeeker;
@@ -39,7 +39,7 @@ namespace SceneMain.Prefabs.Units
             AlternativePathInit(GameDataManager.Settings.OrxAlternativePathChanceProcent);
             // Per-unit interval, 0 to 10 game seconds, between random speed changes, so orcs do
             // not change speed in step.
-            _speedChangeFrequency = Random.value * 10;
+            _speedChangeInterval = Random.value * 10;
 
             if (Model.OrxSize > 1)
             {
@@ -197,7 +197,7 @@ namespace SceneMain.Prefabs.Units
 
                     _currentSpeed = Model.Speed + (speedModificator * Model.Speed);
 
-                    _timeToNextSpeedChange = _speedChangeFrequency;
+                    _timeToNextSpeedChange = _speedChangeInterval;
                 }
 
                 // Scaled by game speed every frame, so a speed change applies without waiting for
