@@ -16,10 +16,9 @@ namespace SceneMain
         public SpriteRenderer SpriteRenderer;
 
         /// <summary>
-        /// Holds the current alpha, not elapsed time; it ramps between MinAlpha and MaxAlpha and
-        /// starts at 1.
+        /// Ramps between MinAlpha and MaxAlpha and starts at 1.
         /// </summary>
-        private float _currentTime = 1;
+        private float _currentAlpha = 1;
         private bool _inverse = false;
         public void Update()
         {
@@ -34,32 +33,32 @@ namespace SceneMain
             {
                 // Each frame's step is randomised between the two multipliers, giving an uneven
                 // flicker; with both at 1 the ramp is linear at Speed alpha per second.
-                _currentTime += Time.deltaTime * Speed * UnityEngine.Random.Range(MinRandomMultiplier, MaxRandomMultiplier);
-                if (_currentTime > MaxAlpha)
+                _currentAlpha += Time.deltaTime * Speed * UnityEngine.Random.Range(MinRandomMultiplier, MaxRandomMultiplier);
+                if (_currentAlpha > MaxAlpha)
                 {
-                    _currentTime = MaxAlpha;
+                    _currentAlpha = MaxAlpha;
                 }
             }
             else
             {
-                _currentTime -= Time.deltaTime * Speed * UnityEngine.Random.Range(MinRandomMultiplier, MaxRandomMultiplier);
-                if (_currentTime < MinAlpha)
+                _currentAlpha -= Time.deltaTime * Speed * UnityEngine.Random.Range(MinRandomMultiplier, MaxRandomMultiplier);
+                if (_currentAlpha < MinAlpha)
                 {
-                    _currentTime = MinAlpha;
+                    _currentAlpha = MinAlpha;
                 }
             }
             // Direction flips only after the value is clamped to a bound, so each bound is held
             // for one frame.
-            if (_currentTime >= MaxAlpha && !_inverse)
+            if (_currentAlpha >= MaxAlpha && !_inverse)
             {
                 _inverse = true;
             }
-            if (_currentTime <= MinAlpha && _inverse)
+            if (_currentAlpha <= MinAlpha && _inverse)
             {
                 _inverse = false;
             }
             var color = SpriteRenderer.color;
-            color.a = _currentTime;
+            color.a = _currentAlpha;
             SpriteRenderer.color = color;
         }
     }
