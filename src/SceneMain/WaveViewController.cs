@@ -44,11 +44,11 @@ namespace SceneMain {
                 if (wave.SpawnTimeFromStartSec >= currentTimeSec &&
                     wave.SpawnTimeFromStartSec < maxTimeSec) {
                     _indicators[i].gameObject.SetActive(true);
-                    var minus = wave.SpawnTimeFromStartSec - currentTimeSec;
+                    var timeToSpawnSec = wave.SpawnTimeFromStartSec - currentTimeSec;
                     var width = Container.rect.width;
                     // Soon waves sit at the right edge; for a 600-wide strip and a wave 90 s away:
                     // 600 - 600*90/360 = 450.
-                    var waveDistanceToContainerMax = width - (width * minus) / _totalWIdthSec;
+                    var waveDistanceToContainerMax = width - (width * timeToSpawnSec) / _totalWIdthSec;
                     _indicators[i].anchoredPosition =
                         new Vector3(waveDistanceToContainerMax, _indicators[i].anchoredPosition.y);
                 } else {
