@@ -25,13 +25,13 @@ namespace SceneMain
             var goldProduction = MainController.Instance.GoldController.GoldInProduction;
 
             // Integer gold is cast to float; maxGold of zero gives infinity or NaN.
-            float oldPercent = (float)currentGold / (float)maxGold;
+            float newPercent = (float)currentGold / (float)maxGold;
 
             // The sprite is swapped only when the ratio changes; NaN never equals itself so it
             // would swap every frame.
-            if (currentGoldPercent != oldPercent)
+            if (currentGoldPercent != newPercent)
             {
-                currentGoldPercent = oldPercent;
+                currentGoldPercent = newPercent;
                 CoinsImage.sprite = ImageHelper.GoldStatusSprite(currentGold);
             }
 
