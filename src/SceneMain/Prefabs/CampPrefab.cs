@@ -321,13 +321,13 @@ namespace SceneMain.Prefabs
             Warriors.Clear();
         }
 
-        public void SwapWarrior(WarriorPrefab _to, WarriorPrefab _do)
+        public void SwapWarrior(WarriorPrefab oldWarrior, WarriorPrefab newWarrior)
         {
-            // Keeps the replaced warrior's slot order; if _to is not in the list, index is -1 and
-            // Insert throws.
-            int index = Warriors.IndexOf(_to);
-            Warriors.Remove(_to);
-            Warriors.Insert(index, _do);
+            // Keeps the replaced warrior's slot order; if oldWarrior is not in the list, index is -1
+            // and Insert throws.
+            int index = Warriors.IndexOf(oldWarrior);
+            Warriors.Remove(oldWarrior);
+            Warriors.Insert(index, newWarrior);
         }
 
         Transform IEntity.transform => this.transform;
