@@ -165,7 +165,7 @@ namespace SceneMain
 
         private Building3DPrefab InstantiateObstacle(IBuilding2DPrefab building2DPrefab, GameObject originalObstacle)
         {
-            var go = IntantiateObstacle(building2DPrefab, originalObstacle);
+            var go = InstantiateObstacleObject(building2DPrefab, originalObstacle);
             // Neutral tiles get the 3D model but no aim or Building3DPrefab, and null is returned.
             if (!building2DPrefab.Tile.TileModel.IsNeutral())
             {
@@ -182,7 +182,7 @@ namespace SceneMain
             return null;
         }
 
-        private GameObject IntantiateObstacle(IBuilding2DPrefab building2DPrefab, GameObject originalObstacle)
+        private GameObject InstantiateObstacleObject(IBuilding2DPrefab building2DPrefab, GameObject originalObstacle)
         {
             var quat = building2DPrefab.Tile.CardRotation.Rotate(building2DPrefab.Building.Model.Obstacle.Rotation).GetQuaternion();
             var go = Instantiate(originalObstacle, MapHelper.ConvertToMapPoint(building2DPrefab.Tile.Location), quat);
