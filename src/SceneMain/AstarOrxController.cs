@@ -86,12 +86,12 @@ namespace SceneMain
             {
                 return new GameObject("OrxTarget").transform;
             }
-            var castlePart = castle.Castle.CastleParts.ToList().Find(x => x.Location == location)?.Code;
-            if (castlePart == null)
+            var castlePartCode = castle.Castle.CastleParts.ToList().Find(x => x.Location == location)?.Code;
+            if (castlePartCode == null)
             {
                 throw new NullReferenceException($"У центрального замка не найдено стены в поинте {location}");
             }
-            return MainController.Instance.CastleController.CastleParts2D[castlePart].Wall.transform;
+            return MainController.Instance.CastleController.CastleParts2D[castlePartCode].Wall.transform;
         }
     }
 }
