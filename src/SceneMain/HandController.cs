@@ -102,14 +102,14 @@ namespace SceneMain
 
             // If the guid is not in the hand, the index is -1, no card is raised, and every card
             // moves right.
-            var card = MainController.Instance.Stage.HandCards.ToList();
-            var selectedCardIndex = card.IndexOf(guid);
+            var handCards = MainController.Instance.Stage.HandCards.ToList();
+            var selectedCardIndex = handCards.IndexOf(guid);
 
-            for (int i = 0; i < card.Count; i++)
+            for (int i = 0; i < handCards.Count; i++)
             {
-                var handCard = card[i];
+                var handCard = handCards[i];
 
-                var shift = HandHelper.GetCardShift(i + 1, card.Count);
+                var shift = HandHelper.GetCardShift(i + 1, handCards.Count);
                 var shiftSideways = CardSelectedHorizontalShift;
                 var scale = Vector3.one * Utils.GameDataManager.Settings.UI_HandCardStandartSize;
 
