@@ -332,7 +332,7 @@ namespace SceneMain.Prefabs
                 }
                 UseCounter.UpdateState(useCount);
 
-                var description = LocalizationDataManager.Translate("Exhaust_card_description");
+                var description = LocalizationDataManager.Translate(LocalizationDataManager.Keys.ExhaustCardDescription);
                 // The translated text is a format string; {0} becomes the remaining use count, so
                 // 3 uses left puts 3 there.
                 _perkUseCountPrefab.Init(string.Format(description, useCount));

@@ -74,7 +74,7 @@ namespace SceneMain.Windows
             }
             MainController.Instance.Camera2DController.LockPosition();
             MainController.Instance.IsSelectionBlocked = true;
-            Title.text = LocalizationData.LocalizationDataManager.Translate("Deck_cards");
+            Title.text = LocalizationData.LocalizationDataManager.Translate(LocalizationData.LocalizationDataManager.Keys.DeckCards);
             TitleImage.sprite = AssetBundleLoader.GetSprite("deckTitle", false);
             // Pauses the game; HideWindow is the only place shown here that resumes it.
             TimeController.GlobalStopGame();
@@ -96,7 +96,7 @@ namespace SceneMain.Windows
             MainController.Instance.Camera2DController.LockPosition();
             MainController.Instance.IsSelectionBlocked = true;
 
-            Title.text = LocalizationData.LocalizationDataManager.Translate("Discarded_cards");
+            Title.text = LocalizationData.LocalizationDataManager.Translate(LocalizationData.LocalizationDataManager.Keys.DiscardedCards);
             TitleImage.sprite = AssetBundleLoader.GetSprite("discardedTitle", false);
             TimeController.GlobalStopGame();
             HideAll();
