@@ -5,13 +5,14 @@ using Core;
 using GameData;
 using Generation;
 using Player;
+using SceneMain;
 using UnityEngine;
 using Utils;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>The generator saves its maps into a temporary copy of the game's data.</summary>
+    /// <summary>The generator saves its maps into a temporary copy of the game's data, and starts without a battle's MainController.</summary>
     public class GeneratorTests : IDisposable
     {
         readonly GamePlayer _player = new GamePlayer(TextWriter.Null);
@@ -27,6 +28,7 @@ namespace Tests
                 File.Copy(file, target);
             }
             Application.streamingAssetsPath = copy;
+            typeof(MainController).GetProperty("Instance").SetValue(null, null);
         }
 
         public void Dispose()

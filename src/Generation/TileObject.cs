@@ -71,9 +71,10 @@ namespace Generation
                     if (prefab != null)
                     {
                         var instance = Instantiate(prefab, transform.position, Quaternion.identity, transform);
-                        // The spawned building component is disabled, so it sits on the tile as a
-                        // visual only.
+                        // The spawned building component and its damage view are disabled, so it
+                        // sits on the tile as a visual only.
                         instance.enabled = false;
+                        instance.DamageView.enabled = false;
                     
                     }
                 }
